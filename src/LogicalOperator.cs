@@ -1,0 +1,4 @@
+/// <summary>
+/// Operators for combining boolean results.
+/// </summary>
+public enum LogicalOperator{ and, or, xor }

@@ -1,0 +1,4 @@
+/// <summary>
+/// Kinds of token an expression can be split into.
+/// </summary>
+public enum TokenType { Operator, Parenthesis, Integer, Float, Variable }
