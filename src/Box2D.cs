@@ -24,12 +24,12 @@ public struct Box2D
 
     public void DrawWireGizmo(Vector3 position)
     {
-        Gizmos.DrawWireCube(center + position, size);
+        Gizmos.DrawWireCube((Vector3)center + position, size);
     }
 
     public void DrawSolidGizmo(Vector3 position)
     {
-        Gizmos.DrawCube(center + position, size);
+        Gizmos.DrawCube((Vector3)center + position, size);
     }
 
     /// <summary>
@@ -213,7 +213,7 @@ public struct Box2D
 
     public bool Intersect(Vector2 origin, Box targetBox, out Vector2 nearestPoint)
     {
-        nearestPoint = targetBox.NearestPoint(center);
+        nearestPoint = targetBox.NearestPoint(origin + center);
 
         return Contains(origin, nearestPoint);
     }

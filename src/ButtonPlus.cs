@@ -5,7 +5,7 @@ using UnityEngine.EventSystems;
 using TMPro;
 using System.Collections.Generic;
 
-public class ButtonPlus : UnityEngine.UI.Button, IPointerEnterHandler
+public class ButtonPlus : UnityEngine.UI.Button, IPointerEnterHandler, ICanIgnoreSelection
 {
     public bool ignoreSelection = false;
     public bool allowPointerEnterOnEnable = false;
@@ -16,7 +16,7 @@ public class ButtonPlus : UnityEngine.UI.Button, IPointerEnterHandler
     public UnityEvent onHighlight;
     public UnityEvent onDeselect;
 
-    public bool IgnoreSelection { get; set; }
+    public bool IgnoreSelection { get => ignoreSelection; set => ignoreSelection = value; }
 
     protected override void OnEnable()
     {

@@ -51,12 +51,10 @@ public class DialogueBoxDisplay : MonoBehaviour
 	private void PlayTextSound(string soundName)
 	{
 		if (Application.isPlaying) {
-			// With onlyOneSoundAtOnce, default blips start only while no earlier play task is
-			// stored; special character sounds always play.
+			// With onlyOneSoundAtOnce, a default blip starts only once the previous one has
+			// finished; special character sounds always play.
 			if (onlyOneSoundAtOnce && soundName == defaultCharacterSoundGroup) {
-				if (playSoundTask == null) {
-					// The task is never cleared here, so after the first default blip no other
-					// default blip starts in this path.
+				if (playSoundTask == null || playSoundTask.IsCompleted) {
 					playSoundTask = soundList.Play(soundName, output);
 				}
 			} else {

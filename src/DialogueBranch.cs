@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using XNode;
 
 // This branch has all choices possible for a dialogue
 public class DialogueBranch : DialogueElement

@@ -92,7 +92,7 @@ public static class DirectoryCustomUtilities
 
     /// <summary>
     /// Each leading ".." drops the last parent segment, stopping at the root without error. Later
-    /// ".." segments are copied as they are. The result never starts with a separator. Example:
+    /// ".." segments are copied as they are. The result starts with a separator when parentPath does. Example:
     /// parent "C:/Game/Sub" and path "../Other/x" give "C:/Game/Other/x".
     /// </summary>
     public static string RelativePathToAbsolute(string relativePath, char splitCharacter = '/', string parentPath = null)
@@ -107,6 +107,7 @@ public static class DirectoryCustomUtilities
             relativePath = relativePath.Remove(0, 1);
         }
 
+        bool rooted = parentPath.Length > 0 && parentPath[0] == splitCharacter;
         while (parentPath.Length > 0 && parentPath[0] == splitCharacter)
         {
             parentPath = parentPath.Remove(0, 1);
@@ -129,7 +130,7 @@ public static class DirectoryCustomUtilities
             }
         }
 
-        string response = "";
+        string response = rooted ? splitCharacter.ToString() : "";
 
         for (int i = 0; i < stringFolderParent.Count; i++)
         {

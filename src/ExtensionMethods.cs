@@ -1676,4 +1676,33 @@ public static class ExtensionMethods
         return false;
     }
     #endregion
+
+    #region Named and copyable lists
+
+    /// <summary>
+    /// Finds the first item whose Name matches, ignoring case and spaces.
+    /// </summary>
+    public static bool ContainsName<T>(this IEnumerable<T> list, string name, out T outValue) where T : INamed
+    {
+        foreach (T elem in list)
+        {
+            if (elem != null && elem.Name != null && elem.Name.Simplify() == name.Simplify())
+            {
+                outValue = elem;
+                return true;
+            }
+        }
+        outValue = default;
+        return false;
+    }
+
+    /// <summary>
+    /// A new list holding a Copy of each item.
+    /// </summary>
+    public static List<T> Copy<T>(this List<T> list) where T : ICopyable<T>
+    {
+        return list.Select(item => item.Copy).ToList();
+    }
+
+    #endregion
 }

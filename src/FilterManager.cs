@@ -163,7 +163,7 @@ public class FilterManager : SaveSystem.SavableMonobehaviour
             // With three lenses and the current one at 0, this gives -1, which wraps to 2.
             int index = (int)filter - 1 - i;
             if (index < 0)
-                index = filterCount - 1;
+                index += filterCount;
 
             var checkedFilter = (FilterType)index;
             if (hasFilter(checkedFilter))
@@ -181,7 +181,7 @@ public class FilterManager : SaveSystem.SavableMonobehaviour
             // With three lenses and the current one at 2, this gives 3, which wraps to 0.
             int index = (int)filter + 1 + i;
             if (index >= filterCount)
-                index = 0;
+                index -= filterCount;
 
             var checkedFilter = (FilterType)index;
             if (hasFilter(checkedFilter))

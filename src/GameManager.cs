@@ -9,11 +9,8 @@ using System.Collections.Generic;
 using Sirenix.Utilities;
 using Cysharp.Threading.Tasks;
 using System;
-using UnityEngine.InputSystem.HID;
 using static ObjectMovement.IMovable;
-using UnityEngine.InputSystem.LowLevel;
 using Sirenix.OdinInspector;
-using UnityEngine.SocialPlatforms;
 
 /// <summary>
 /// Runs before other scripts so that Instance exists by the time their OnEnable or Awake reads it.

@@ -1,4 +1,3 @@
-using SceneManagement;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;

@@ -8,12 +8,11 @@ using UnityEngine.UI;
 public class ScrollbarPlus : Scrollbar, ICanIgnoreSelection
 {
     /// <summary>
-    /// Only this serialized field is checked on hover; the IgnoreSelection property is separate
-    /// from it.
+    /// Checked on hover, and through IgnoreSelection by the directional search.
     /// </summary>
     public bool ignoreSelection;
     
-    public bool IgnoreSelection { get; set; }
+    public bool IgnoreSelection { get => ignoreSelection; set => ignoreSelection = value; }
 
     protected override void OnDisable()
     {

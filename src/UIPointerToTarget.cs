@@ -131,7 +131,7 @@ public class UIPointerToTarget : MonoBehaviour
             return;
         }
 
-        if (defineSpeaker.speakerType == DefineSpeaker.SpeakerType.Npc)
+        if (defineSpeaker.speakerType == DefineSpeaker.SpeakerType.Character)
         {
             if (defineSpeaker.speaker)
             {

@@ -79,6 +79,13 @@ namespace Spookypedia
         public Category ghosts;
         public Category poltergeists;
         public StateButton[] tagButtons;
+        public SpookypediaArticlesList articlesList;
+        public ArticleDisplayManager articleDisplayManager;
+
+        void Start()
+        {
+            SetArticlesList(articlesList.itemList);
+        }
 
         public Category GetCategoryFromType(SpookypediaArticle.Type type)
         {
@@ -325,6 +332,7 @@ namespace Spookypedia
                     ButtonPlus button = category.buttons[category.articles.Count];
                     button.label.text = article.Name;
                     button.gameObject.SetActive(true);
+                    button.onClick.AddListener(() => { lastButton = button; articleDisplayManager.DisplayArticle(article); });
 
                     category.articles.Add(article);
 
