@@ -83,7 +83,7 @@ namespace SaveSystem
             }
 
             Type type = value.GetType();
-            if (type.Assembly == typeof(SavableMonobehaviour).Assembly && Attribute.IsDefined(type, typeof(SerializableAttribute)) && depth < maxDepth)
+            if (IsGameType(type) && Attribute.IsDefined(type, typeof(SerializableAttribute)) && depth < maxDepth)
             {
                 InitializeSavables(value, depth + 1, maxDepth, visited);
                 return type.IsValueType;
@@ -91,10 +91,10 @@ namespace SaveSystem
             return false;
         }
 
-        // The component's own classes down to this one; engine base classes hold no savables.
+        // Engine and system types hold no savables.
         static bool IsGameType(Type type)
         {
-            return type.Assembly == typeof(SavableMonobehaviour).Assembly;
+            return type.Assembly != typeof(object).Assembly && type.Assembly != typeof(MonoBehaviour).Assembly;
         }
     }
 }

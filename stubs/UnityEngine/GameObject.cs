@@ -79,6 +79,7 @@ namespace UnityEngine
             try { c = (Component)Activator.CreateInstance(type, true); }
             finally { EngineHost.constructing = prev; }
             c.gameObjectField = this;
+            Object.Cloner.FillDefaults(c);
             components.Add(c);
             if (c is Behaviour b) EngineHost.Register(b);
             return c;

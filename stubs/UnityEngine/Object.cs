@@ -235,6 +235,29 @@ namespace UnityEngine
                 return list;
             }
 
+            // As the engine's deserialization does: a serialized field of a list, array, UnityEvent or plain
+            // serializable class is never left null.
+            internal static void FillDefaults(object o, int depth = 0)
+            {
+                if (depth > 5) return;
+                foreach (var f in Fields(o.GetType()))
+                {
+                    if (IsEngineType(f.DeclaringType) || typeof(Object).IsAssignableFrom(f.FieldType)) continue;
+                    var t = f.FieldType;
+                    var v = f.GetValue(o);
+                    if (v == null)
+                    {
+                        if (t.IsArray) v = Array.CreateInstance(t.GetElementType(), 0);
+                        else if (t.IsClass && !t.IsAbstract && t != typeof(string) && !typeof(Delegate).IsAssignableFrom(t)
+                            && (typeof(Events.UnityEventBase).IsAssignableFrom(t) || !IsEngineType(t) && (t.IsSerializable || typeof(IList).IsAssignableFrom(t)))
+                            && t.GetConstructor(Type.EmptyTypes) != null) v = Activator.CreateInstance(t);
+                        else continue;
+                        f.SetValue(o, v);
+                    }
+                    if (t.IsClass && !t.IsArray && t != typeof(string) && !IsEngineType(t) && t.IsSerializable && !(v is IList)) FillDefaults(v, depth + 1);
+                }
+            }
+
             public void CopyFields(object src, object dst)
             {
                 foreach (var f in Fields(src.GetType()))

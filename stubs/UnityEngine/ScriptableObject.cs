@@ -11,6 +11,7 @@ namespace UnityEngine
         public static ScriptableObject CreateInstance(Type type)
         {
             var so = NewInstance(type);
+            Cloner.FillDefaults(so);
             RunCreated(so);
             return so;
         }

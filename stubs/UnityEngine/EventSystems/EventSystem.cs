@@ -45,13 +45,14 @@ namespace UnityEngine.EventSystems
                 return;
             }
             alreadySelecting = true;
-            if (selected != m_CurrentSelected)
+            try
             {
+                if (selected == m_CurrentSelected) return;
                 ExecuteEvents.Execute(m_CurrentSelected, pointer, ExecuteEvents.deselectHandler);
                 m_CurrentSelected = selected;
                 ExecuteEvents.Execute(m_CurrentSelected, pointer, ExecuteEvents.selectHandler);
             }
-            alreadySelecting = false;
+            finally { alreadySelecting = false; }
         }
 
         // Hits topmost first: raycasters by priority, then the later-drawn graphic (deeper, later sibling).

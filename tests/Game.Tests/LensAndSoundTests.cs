@@ -1,0 +1,389 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using SaveSystem;
+using UnityEngine;
+using UnityEngine.Audio;
+using UnityEngine.Events;
+using UnityEngine.InputSystem;
+using UnityEngine.UI;
+using Xunit;
+using Lens = FilterManager.FilterType;
+
+public class LensAndSoundTests
+{
+    GameManager game;
+    FilterManager fm;
+    FilterPosition lens;
+    GameObject para, past, lie;
+    FilterEvent ev;
+    PicturesManager pics;
+    PictureFolderManager folder;
+
+    static readonly GameManager.GameMode Filter = GameManager.GameMode.filter, Exploration = GameManager.GameMode.exploration;
+
+    static InputAction.CallbackContext Ctx(object value) => new InputAction.CallbackContext(null, InputActionPhase.Performed, value);
+
+    static FilterManager.FilterInfo Info(GameObject container, string name, bool available, int layer) => new FilterManager.FilterInfo
+    {
+        container = container, isAvailable = new SavableBool(available, "Lens." + name), layerMask = 1 << layer
+    };
+
+    static DialogueTree Tree(string name)
+    {
+        DialogueTree tree = ScriptableObject.CreateInstance<DialogueTree>();
+        tree.name = name;
+        DialogueNode node = ScriptableObject.CreateInstance<DialogueNode>();
+        node.name = "Start";
+        node.saveNodeVisit = true;
+        DialogueWait wait = ScriptableObject.CreateInstance<DialogueWait>();
+        wait.duration = .5f;
+        node.elements.Add(wait);
+        tree.nodes.Add(node);
+        return tree;
+    }
+
+    // Canvas spans (-8, -4.5) to (8, 4.5). Paranormal and lie available, past not; a past FilterEvent at (2, 1) gives "Ghost".
+    void Boot() => game = TestScene.Boot(g =>
+    {
+        GameObject root = g.gameObject;
+        g.filterManager = fm = root.AddComponent<FilterManager>();
+        fm.cursorManager = root.AddComponent<CursorManager>();
+        fm.OnFilterChange = new UnityEvent<Lens>();
+        fm.filterCamera = TestScene.Add<Camera>(root, "FilterCamera");
+        fm.filterMovementGameModes = GameManager.GameModeMask.filter;
+        RectTransform canvas = (RectTransform)new GameObject("Canvas", typeof(RectTransform)).transform;
+        (canvas.position, canvas.localScale) = (Vector3.zero, new Vector3(1 / 120f, 1 / 120f, 1));
+        lens = TestScene.Add<FilterPosition>(canvas.gameObject, "Lens");
+        lens.gameObject.AddComponent<RectTransform>().sizeDelta = new Vector2(360, 360);
+        lens.canvas = canvas;
+        lens.filterManager = fm;
+        fm.filtersContainer = lens;
+        fm.paranormalFilter = Info(para = TestScene.Child(lens.gameObject, "Paranormal"), "paranormal", true, 8);
+        fm.pastFilter = Info(past = TestScene.Child(lens.gameObject, "Past"), "past", false, 9);
+        fm.lieFilter = Info(lie = TestScene.Child(lens.gameObject, "Lie"), "lie", true, 10);
+
+        g.charactersManager = root.AddComponent<CharactersManager>();
+        g.charactersManager.characterList = ScriptableObject.CreateInstance<CharacterList>();
+        g.picturesManager = pics = root.AddComponent<PicturesManager>();
+        pics.availablePictures = new SavableStringList("Pictures");
+        Picture ghost = ScriptableObject.CreateInstance<Picture>();
+        ghost.name = "Ghost";
+        ghost.folder = "Clues";
+        pics.pictureList = ScriptableObject.CreateInstance<PictureList>();
+        pics.pictureList.itemList.Add(ghost);
+        folder = TestScene.Add<PictureFolderManager>(root, "Folder");
+        folder.pictureContainers = new PictureListDisplayer.PictureContainer[0];
+        pics.folders = new[] { folder };
+        pics.addPictureAnimator = TestScene.Add<Animator>(root, "AddPicture");
+        pics.addPictureImage = pics.addPictureAnimator.gameObject.AddComponent<Image>();
+        g.simpleDialogueManager = TestScene.Add<DialogueManager>(root, "SimpleDialogue");
+
+        ev = new GameObject("Ghost").AddComponent<FilterEvent>();
+        ev.gameObject.AddComponent<BoxCollider2D>();
+        ev.transform.position = new Vector3(2, 1, 0);
+        ev.filterType = Lens.past;
+        ev.pictureName = "Ghost";
+        ev.clickEvent = new UnityEvent();
+        ev.afterPictureEvent = new UnityEvent();
+        ev.dialogue.dialogueTree = Tree("First");
+        ev.dialogue.startNode = "Start";
+        ev.differentDialogueWhenPictureAlreadyObtained = true;
+        ev.secondDialogue.dialogueTree = Tree("Second");
+        ev.secondDialogue.startNode = "Start";
+    });
+
+    void AssertShows(GameObject shown, int layer)
+    {
+        Assert.Equal(new[] { shown == para, shown == past, shown == lie }, new[] { para.activeSelf, past.activeSelf, lie.activeSelf });
+        Assert.Equal(1 << layer, fm.filterCamera.cullingMask);
+        Assert.True(fm.filterCamera.gameObject.activeSelf && lens.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void UseFilterTurnsLensOnAndOffAndSetsModeAfterShortWait()
+    {
+        Boot();
+        fm.UseFilter = true;
+        Assert.True(fm.filterCamera.gameObject.activeSelf && lens.gameObject.activeSelf);
+        EngineHost.RunFrames(3);
+        Assert.Equal(Exploration, game.Mode);
+        EngineHost.RunFrames(10);
+        Assert.Equal(Filter, game.Mode);
+        Assert.True(fm.UseFilter);
+        Assert.False(Cursor.visible);
+        fm.UseFilter = false;
+        Assert.False(fm.filterCamera.gameObject.activeSelf || lens.gameObject.activeSelf);
+        EngineHost.RunFrames(13);
+        Assert.Equal(Exploration, game.Mode);
+        Assert.True(Cursor.visible);
+    }
+
+    [Fact]
+    public void FilterAndSetFormsShowOneLensAndSetCullingMask()
+    {
+        Boot();
+        fm.Filter = Lens.past;
+        AssertShows(past, 9);
+        fm.SetLie();
+        AssertShows(lie, 10);
+        Assert.Equal(Lens.lie, fm.Filter);
+        var press = new InputAction("Paranormal");
+        press.Press();
+        EngineHost.RunFrame();
+        fm.SetParanormal(press);
+        AssertShows(para, 8);
+        fm.SetPast(Ctx(1f));
+        Assert.Equal(Lens.paranormal, fm.Filter);
+        GameManager.SetVariable("Lens.past", true);
+        fm.SetPast(Ctx(1f));
+        AssertShows(past, 9);
+        EngineHost.RunFrames(12);
+        fm.SetNone(Ctx(1f));
+        Assert.False(fm.filterCamera.gameObject.activeSelf);
+        EngineHost.RunFrames(12);
+        Assert.Equal(Exploration, game.Mode);
+    }
+
+    [Fact]
+    public void NextPreviousAndSwitchGoRoundSavedAvailableLensesOnly()
+    {
+        Boot();
+        Assert.True(GameManager.HasBool("Lens.lie", out bool lieSaved) && lieSaved);
+        Assert.True(GameManager.HasBool("Lens.past", out bool pastSaved) && !pastSaved);
+        fm.SetLie();
+        fm.NextFilter();
+        Assert.Equal(Lens.paranormal, fm.Filter);
+        fm.PreviousFilter();
+        Assert.Equal(Lens.lie, fm.Filter);
+
+        fm.SwitchFilter(Ctx(-1f));
+        Assert.Equal(Lens.paranormal, fm.Filter);
+        fm.SwitchFilter(Ctx(-1f));
+        EngineHost.RunFrames(4);
+        fm.SwitchFilter(Ctx(-1f));
+        Assert.Equal(Lens.paranormal, fm.Filter);
+        EngineHost.RunFrames(8);
+        var wheel = new InputAction("Switch");
+        wheel.SetValue(1f);
+        EngineHost.RunFrame();
+        fm.SwitchFilter(wheel);
+        Assert.Equal(Lens.lie, fm.Filter);
+
+        // Only past left: the wrap must go on past the first step.
+        GameManager.SetVariable("Lens.paranormal", false);
+        GameManager.SetVariable("Lens.lie", false);
+        GameManager.SetVariable("Lens.past", true);
+        fm.NextFilter();
+        Assert.Equal(Lens.past, fm.Filter);
+        fm.SetParanormal();
+        fm.PreviousFilter();
+        Assert.Equal(Lens.past, fm.Filter);
+    }
+
+    [Fact]
+    public void FilterEventCollidersWorkOnlyUnderItsFilter()
+    {
+        Boot();
+        var collider = ev.GetComponent<BoxCollider2D>();
+        Assert.False(collider.enabled);
+        fm.SetPast();
+        Assert.True(collider.enabled);
+        EngineHost.SendMouseUp(ev.gameObject);
+        Assert.Empty(pics.availablePictures.Values);
+        fm.SetLie();
+        Assert.False(collider.enabled);
+    }
+
+    [Fact]
+    public void ClickAddsPictureAndStartsDialogueThenLensCastStartsSecondDialogue()
+    {
+        Boot();
+        fm.SetPast();
+        Assert.True(EngineHost.RunUntil(() => game.Mode == Filter, 30));
+        EngineHost.SendMouseUp(ev.gameObject);
+        Assert.False(fm.filterCamera.gameObject.activeSelf);
+        Assert.Equal(new[] { "Ghost" }, pics.availablePictures.Values);
+        Assert.True(folder.gameObject.activeSelf);
+        Assert.True(pics.addPictureAnimator.IsTriggerSet("addPicture"));
+        EngineHost.RunFrames(20);
+        Assert.Equal(GameManager.GameMode.loading, game.Mode);
+        Assert.False(DialogueManager.InDialogue);
+        pics.addPictureAnimator.gameObject.AddComponent<PictureObtentionAnimationEvent>().OnDoneAddingPicture();
+        Assert.True(EngineHost.RunUntil(() => DialogueManager.activeDialogue == game.simpleDialogueManager, 10));
+        Assert.True(GameManager.HasVariable("Nodes.First.Start"));
+        Assert.True(EngineHost.RunUntil(() => !DialogueManager.InDialogue, 60));
+
+        fm.SetPast();
+        Input.mousePosition = new Vector3(1200, 660, 0);
+        EngineHost.RunFrames(15);
+        lens.FilterEventCast(Ctx(1f));
+        Assert.False(fm.filterCamera.gameObject.activeSelf);
+        Assert.True(EngineHost.RunUntil(() => DialogueManager.InDialogue, 10));
+        Assert.True(GameManager.HasVariable("Nodes.Second.Start"));
+        Assert.Single(pics.availablePictures.Values);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void FilterPositionFollowsMouseOrMovesWithStickClampedToCanvas()
+    {
+        Boot();
+        fm.SetPast();
+        EngineHost.RunUntil(() => game.Mode == Filter, 30);
+        Input.mousePosition = new Vector3(1440, 270, 0);
+        EngineHost.RunFrame();
+        Assert.Equal("", string.Join("\n", EngineHost.Errors) + lens.transform.position + game.Mode + lens.isActiveAndEnabled);
+        Assert.Equal(4f, lens.transform.position.x, 3);
+        Assert.Equal(-2.25f, lens.transform.position.y, 3);
+
+        game.InputType = GameManager.InputTypeEnum.gamepad;
+        lens.MoveFilter(Ctx(new Vector2(3, 0)));
+        EngineHost.RunFrames(10);
+        Assert.InRange(lens.transform.position.x, 4.5f, 6.2f);
+        EngineHost.RunFrames(100);
+        Assert.Equal(8f - 5f / 1920, lens.transform.position.x, 4);
+        Assert.Equal(-2.25f, lens.transform.position.y, 3);
+    }
+
+    [Fact]
+    public void ScreenShotManagerFilterSettersTurnLensOffAndShowTheirOwn()
+    {
+        Boot();
+        var shots = game.gameObject.AddComponent<ScreenShotManager>();
+        shots.filterCamera = fm.filterCamera;
+        shots.filtersContainer = lens.gameObject;
+        (shots.paranormalFilter, shots.pastFilter, shots.lieFilter) = (para, past, lie);
+        (shots.paranormalLayer, shots.pastLayer, shots.lieLayer) = (1 << 20, 1 << 21, 1 << 22);
+        fm.SetLie();
+        EngineHost.RunUntil(() => game.Mode == Filter, 30);
+        shots.SetPast();
+        AssertShows(past, 21);
+        EngineHost.RunFrames(13);
+        Assert.Equal(Exploration, game.Mode);
+        Assert.True(fm.filterCamera.gameObject.activeSelf);
+        shots.SetParanormal();
+        AssertShows(para, 20);
+        shots.SetFiltersNone();
+        Assert.False(fm.filterCamera.gameObject.activeSelf || lens.gameObject.activeSelf);
+    }
+
+    static (int, int) PngSize(string path)
+    {
+        byte[] png = File.ReadAllBytes(path);
+        Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, png.Take(4));
+        int At(int i) => png[i] << 24 | png[i + 1] << 16 | png[i + 2] << 8 | png[i + 3];
+        return (At(16), At(20));
+    }
+
+    [Fact]
+    public void SaveScreenshotWritesNumberedPngs()
+    {
+        EngineHost.Reset();
+        (Screen.width, Screen.height) = (64, 32);
+        Application.dataPath = Directory.CreateTempSubdirectory().FullName;
+        string dir = Directory.CreateDirectory(Application.dataPath + "/Screenshots").FullName;
+        var shots = new GameObject("Shots").AddComponent<ScreenShotManager>();
+        shots.SaveScreenshot("Shot");
+        Assert.False(File.Exists(dir + "/Shot.png"));
+        EngineHost.RunFrame();
+        Assert.Equal((64, 32), PngSize(dir + "/Shot.png"));
+        shots.SaveScreenshot("Shot");
+        EngineHost.RunFrame();
+        Assert.Equal((64, 32), PngSize(dir + "/Shot 1.png"));
+        shots.SaveScreenshot(new Rect(0, 0, 10, 5), "Cut");
+        shots.SaveScreenshotSize("Big", 2);
+        EngineHost.RunFrame();
+        Assert.Equal((10, 5), PngSize(dir + "/Cut.png"));
+        Assert.Equal((128, 64), PngSize(dir + "/Big.png"));
+    }
+
+    static MusicProfile Profile(string name)
+    {
+        MusicProfile p = ScriptableObject.CreateInstance<MusicProfile>();
+        p.name = name;
+        AudioClip[] c = Enumerable.Range(1, 5).Select(i => AudioClip.Create(name + i, 20000, 1, 1000, false)).ToArray();
+        (p.track01, p.track02, p.track03, p.track04, p.track05) = (c[0], c[1], c[2], c[3], c[4]);
+        return p;
+    }
+
+    [Fact]
+    public void MusicManagerFadesToNewProfileIgnoresSameOneAndStops()
+    {
+        EngineHost.Reset();
+        var go = new GameObject("Music");
+        var music = go.AddComponent<MusicManager>();
+        AudioSource[] t = Enumerable.Range(0, 5).Select(_ => go.AddComponent<AudioSource>()).ToArray();
+        (music.track01, music.track02, music.track03, music.track04, music.track05) = (t[0], t[1], t[2], t[3], t[4]);
+        var (on, off) = (new AudioMixerSnapshot(), new AudioMixerSnapshot());
+        (music.musicOn, music.musicOff) = (on, off);
+        MusicProfile a = Profile("Calm"), b = Profile("Spooky");
+        AudioClip[] Clips(MusicProfile p) => new[] { p.track01, p.track02, p.track03, p.track04, p.track05 };
+
+        music.Play(a);
+        EngineHost.RunFrame();
+        Assert.Equal(Clips(a), t.Select(s => s.clip));
+        Assert.All(t, s => Assert.True(s.isPlaying));
+        Assert.Same(on, AudioMixerSnapshot.Active);
+        music.Play(a);
+        EngineHost.RunFrames(3);
+        Assert.Same(on, AudioMixerSnapshot.Active);
+        music.Play(b);
+        EngineHost.RunFrames(50);
+        Assert.Same(off, AudioMixerSnapshot.Active);
+        Assert.Equal(Clips(a), t.Select(s => s.clip));
+        Assert.All(t, s => Assert.True(s.isPlaying));
+        EngineHost.RunFrames(15);
+        Assert.Equal(Clips(b), t.Select(s => s.clip));
+        Assert.All(t, s => Assert.True(s.isPlaying));
+        Assert.Same(on, AudioMixerSnapshot.Active);
+        Assert.Same(b, music.musicProfile);
+
+        music.FadeOut(.5f);
+        EngineHost.RunFrames(20);
+        Assert.Same(off, AudioMixerSnapshot.Active);
+        Assert.True(t[0].isPlaying);
+        EngineHost.RunFrames(15);
+        Assert.All(t, s => Assert.False(s.isPlaying));
+        Assert.False(music.isPlaying);
+        music.Play();
+        Assert.All(t, s => Assert.True(s.isPlaying));
+        music.Stop();
+        Assert.All(t, s => Assert.False(s.isPlaying));
+    }
+
+    [Fact]
+    public void SoundPlayerPlaysGroupInTurnOnOneShotObjects()
+    {
+        EngineHost.Reset();
+        var player = new GameObject("Player").AddComponent<SoundPlayer>();
+        AudioClip c1 = AudioClip.Create("Step1", 250, 1, 1000, false), c2 = AudioClip.Create("Step2", 250, 1, 1000, false);
+        player.soundList.soundGroups = new[] { new SoundGroup { name = "Steps", sounds = new List<Sound> { new Sound(c1), new Sound(c2, .5f) } } };
+
+        Task first = player.PlaySound("Steps");
+        AudioSource source = Object.FindObjectOfType<AudioSource>();
+        Assert.Equal(("One Shot Sound", c1), (source.gameObject.name, source.clip));
+        Assert.True(source.isPlaying);
+        Assert.True(EngineHost.RunUntil(() => first.IsCompleted, 30));
+        Assert.InRange(Time.time, .25f, .3f);
+        EngineHost.RunFrame();
+        Assert.True(source.gameObject == null);
+
+        player.PlaySound("Steps");
+        Assert.Equal((c2, .5f), (Object.FindObjectOfType<AudioSource>().clip, Object.FindObjectOfType<AudioSource>().volume));
+        player.PlaySound("Steps");
+        Assert.Equal(new[] { c2, c1 }, Object.FindObjectsOfType<AudioSource>().Select(s => s.clip));
+        Assert.Null(player.PlaySound("Nope"));
+        Assert.Equal(2, Object.FindObjectsOfType<AudioSource>().Length);
+
+        var asset = ScriptableObject.CreateInstance<SoundListScriptableObject>();
+        asset.soundGroups = new[] { new SoundGroup { name = "Chime", sounds = new List<Sound> { new Sound(c2) } } };
+        player.soundList.soundListScriptableObject = asset;
+        Assert.Null(player.PlaySound("Steps"));
+        Assert.NotNull(player.PlaySound("Chime"));
+        Assert.Equal(3, Object.FindObjectsOfType<AudioSource>().Length);
+        EngineHost.RunFrames(40);
+        Assert.Empty(Object.FindObjectsOfType<AudioSource>());
+    }
+}
