@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using SaveSystem;
 
@@ -78,8 +77,6 @@ static class Program
         opening.startGameSaveState = ScriptableObject.CreateInstance<SaveState>();
         opening.startGameSaveState.save = new Save { scene = "Town", gate = TownGate };
         opening.startButton = Child(menu, "StartButton").AddComponent<ButtonPlus>();
-        opening.startButton.onHighlight = new UnityEvent();
-        opening.startButton.onDeselect = new UnityEvent();
         opening.startButton.onClick.AddPersistentListener(opening.NewGame);
     }
 

@@ -22,6 +22,11 @@ public static class SceneSetter
         {
             gameManager.transitionAnimator.SetBool("Open", true);
         }
+        // The phone also lives with GameManager: after a load, its folders show the loaded save.
+        if (gameManager.IsLoading && gameManager.picturesManager)
+        {
+            gameManager.picturesManager.Initialize();
+        }
 
         gameManager.Mode = GameManager.GameMode.exploration;
     }

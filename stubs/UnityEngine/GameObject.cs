@@ -129,7 +129,10 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray();
         public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
         {
-            return m_Transform.SelfAndDescendants().Select(t => t.gameObject).Where(g => includeInactive || g.activeInHierarchy)
+            // Called on an object that is itself inactive in the hierarchy, the search still finds its components
+            // and its children's (the game sets up pooled, hidden UI this way).
+            bool all = includeInactive || !activeInHierarchy;
+            return m_Transform.SelfAndDescendants().Select(t => t.gameObject).Where(g => all || g.activeInHierarchy)
                 .SelectMany(g => g.GetComponents(type)).ToArray();
         }
 

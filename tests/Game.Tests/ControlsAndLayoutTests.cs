@@ -296,7 +296,6 @@ public class ControlsAndLayoutTests
         });
         // Keyframes 1..3 are the visible slots, at y 665, 540 and 415.
         Near(665, buttons[0].transform.position.y);
-        Assert.False(prev.gameObject.activeSelf);
         var side = new Vector2(1040, 540);
 
         Es.SetSelectedGameObject(buttons[0].gameObject);

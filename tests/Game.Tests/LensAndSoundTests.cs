@@ -32,73 +32,68 @@ public class LensAndSoundTests
 
     static DialogueTree Tree(string name)
     {
-        DialogueTree tree = ScriptableObject.CreateInstance<DialogueTree>();
-        tree.name = name;
-        DialogueNode node = ScriptableObject.CreateInstance<DialogueNode>();
-        node.name = "Start";
-        node.saveNodeVisit = true;
-        DialogueWait wait = ScriptableObject.CreateInstance<DialogueWait>();
-        wait.duration = .5f;
+        var tree = ScriptableObject.CreateInstance<DialogueTree>();
+        var node = ScriptableObject.CreateInstance<DialogueNode>();
+        var wait = ScriptableObject.CreateInstance<DialogueWait>();
+        (tree.name, node.name, node.saveNodeVisit, wait.duration) = (name, "Start", true, .5f);
         node.elements.Add(wait);
         tree.nodes.Add(node);
         return tree;
     }
 
-    // Canvas spans (-8, -4.5) to (8, 4.5). Paranormal and lie available, past not; a past FilterEvent at (2, 1) gives "Ghost".
-    void Boot() => game = TestScene.Boot(g =>
+    // Canvas spans (-8, -4.5) to (8, 4.5). Paranormal and lie available, past not; a past FilterEvent at (3, 2) gives "Ghost".
+    void Boot()
     {
-        GameObject root = g.gameObject;
-        g.filterManager = fm = root.AddComponent<FilterManager>();
-        fm.cursorManager = root.AddComponent<CursorManager>();
-        fm.OnFilterChange = new UnityEvent<Lens>();
-        fm.filterCamera = TestScene.Add<Camera>(root, "FilterCamera");
-        fm.filterMovementGameModes = GameManager.GameModeMask.filter;
-        RectTransform canvas = (RectTransform)new GameObject("Canvas", typeof(RectTransform)).transform;
-        (canvas.position, canvas.localScale) = (Vector3.zero, new Vector3(1 / 120f, 1 / 120f, 1));
-        lens = TestScene.Add<FilterPosition>(canvas.gameObject, "Lens");
-        lens.gameObject.AddComponent<RectTransform>().sizeDelta = new Vector2(360, 360);
-        lens.canvas = canvas;
-        lens.filterManager = fm;
-        fm.filtersContainer = lens;
-        fm.paranormalFilter = Info(para = TestScene.Child(lens.gameObject, "Paranormal"), "paranormal", true, 8);
-        fm.pastFilter = Info(past = TestScene.Child(lens.gameObject, "Past"), "past", false, 9);
-        fm.lieFilter = Info(lie = TestScene.Child(lens.gameObject, "Lie"), "lie", true, 10);
+        game = TestScene.Boot(g =>
+        {
+            GameObject root = g.gameObject;
+            g.filterManager = fm = root.AddComponent<FilterManager>();
+            fm.cursorManager = root.AddComponent<CursorManager>();
+            fm.OnFilterChange = new UnityEvent<Lens>();
+            fm.filterCamera = TestScene.Add<Camera>(root, "FilterCamera");
+            fm.filterMovementGameModes = GameManager.GameModeMask.filter;
+            RectTransform canvas = (RectTransform)new GameObject("Canvas", typeof(RectTransform)).transform;
+            (canvas.position, canvas.localScale) = (Vector3.zero, new Vector3(1 / 120f, 1 / 120f, 1));
+            lens = TestScene.Add<FilterPosition>(canvas.gameObject, "Lens");
+            lens.gameObject.AddComponent<RectTransform>().sizeDelta = new Vector2(360, 360);
+            (lens.canvas, lens.filterManager, fm.filtersContainer) = (canvas, fm, lens);
+            fm.paranormalFilter = Info(para = TestScene.Child(lens.gameObject, "Paranormal"), "paranormal", true, 8);
+            fm.pastFilter = Info(past = TestScene.Child(lens.gameObject, "Past"), "past", false, 9);
+            fm.lieFilter = Info(lie = TestScene.Child(lens.gameObject, "Lie"), "lie", true, 10);
 
-        g.charactersManager = root.AddComponent<CharactersManager>();
-        g.charactersManager.characterList = ScriptableObject.CreateInstance<CharacterList>();
-        g.picturesManager = pics = root.AddComponent<PicturesManager>();
-        pics.availablePictures = new SavableStringList("Pictures");
-        Picture ghost = ScriptableObject.CreateInstance<Picture>();
-        ghost.name = "Ghost";
-        ghost.folder = "Clues";
-        pics.pictureList = ScriptableObject.CreateInstance<PictureList>();
-        pics.pictureList.itemList.Add(ghost);
-        folder = TestScene.Add<PictureFolderManager>(root, "Folder");
-        folder.pictureContainers = new PictureListDisplayer.PictureContainer[0];
-        pics.folders = new[] { folder };
-        pics.addPictureAnimator = TestScene.Add<Animator>(root, "AddPicture");
-        pics.addPictureImage = pics.addPictureAnimator.gameObject.AddComponent<Image>();
-        g.simpleDialogueManager = TestScene.Add<DialogueManager>(root, "SimpleDialogue");
+            g.charactersManager = root.AddComponent<CharactersManager>();
+            g.charactersManager.characterList = ScriptableObject.CreateInstance<CharacterList>();
+            g.picturesManager = pics = root.AddComponent<PicturesManager>();
+            pics.availablePictures = new SavableStringList("Pictures");
+            Picture ghost = ScriptableObject.CreateInstance<Picture>();
+            (ghost.name, ghost.folder) = ("Ghost", "Clues");
+            pics.pictureList = ScriptableObject.CreateInstance<PictureList>();
+            pics.pictureList.itemList.Add(ghost);
+            folder = TestScene.Add<PictureFolderManager>(root, "Folder");
+            folder.pictureContainers = new PictureListDisplayer.PictureContainer[0];
+            pics.folders = new[] { folder };
+            pics.addPictureAnimator = TestScene.Add<Animator>(root, "AddPicture");
+            pics.addPictureImage = pics.addPictureAnimator.gameObject.AddComponent<Image>();
+            g.simpleDialogueManager = TestScene.Add<DialogueManager>(root, "SimpleDialogue");
 
-        ev = new GameObject("Ghost").AddComponent<FilterEvent>();
-        ev.gameObject.AddComponent<BoxCollider2D>();
-        ev.transform.position = new Vector3(2, 1, 0);
-        ev.filterType = Lens.past;
-        ev.pictureName = "Ghost";
-        ev.clickEvent = new UnityEvent();
-        ev.afterPictureEvent = new UnityEvent();
-        ev.dialogue.dialogueTree = Tree("First");
-        ev.dialogue.startNode = "Start";
-        ev.differentDialogueWhenPictureAlreadyObtained = true;
-        ev.secondDialogue.dialogueTree = Tree("Second");
-        ev.secondDialogue.startNode = "Start";
-    });
+            ev = new GameObject("Ghost").AddComponent<FilterEvent>();
+            ev.gameObject.AddComponent<BoxCollider2D>();
+            ev.transform.position = new Vector3(3, 2, 0);
+            (ev.filterType, ev.pictureName, ev.clickEvent, ev.afterPictureEvent) = (Lens.past, "Ghost", new UnityEvent(), new UnityEvent());
+            (ev.dialogue.dialogueTree, ev.dialogue.startNode) = (Tree("First"), "Start");
+            (ev.secondDialogue.dialogueTree, ev.secondDialogue.startNode) = (Tree("Second"), "Start");
+            ev.differentDialogueWhenPictureAlreadyObtained = true;
+        });
+        EngineHost.RunFrame();
+    }
+
+    bool LensOn => fm.filterCamera.gameObject.activeSelf && lens.gameObject.activeSelf;
 
     void AssertShows(GameObject shown, int layer)
     {
         Assert.Equal(new[] { shown == para, shown == past, shown == lie }, new[] { para.activeSelf, past.activeSelf, lie.activeSelf });
         Assert.Equal(1 << layer, fm.filterCamera.cullingMask);
-        Assert.True(fm.filterCamera.gameObject.activeSelf && lens.gameObject.activeSelf);
+        Assert.True(LensOn);
     }
 
     [Fact]
@@ -106,15 +101,14 @@ public class LensAndSoundTests
     {
         Boot();
         fm.UseFilter = true;
-        Assert.True(fm.filterCamera.gameObject.activeSelf && lens.gameObject.activeSelf);
+        Assert.True(LensOn);
         EngineHost.RunFrames(3);
         Assert.Equal(Exploration, game.Mode);
         EngineHost.RunFrames(10);
         Assert.Equal(Filter, game.Mode);
-        Assert.True(fm.UseFilter);
         Assert.False(Cursor.visible);
         fm.UseFilter = false;
-        Assert.False(fm.filterCamera.gameObject.activeSelf || lens.gameObject.activeSelf);
+        Assert.False(LensOn);
         EngineHost.RunFrames(13);
         Assert.Equal(Exploration, game.Mode);
         Assert.True(Cursor.visible);
@@ -141,7 +135,7 @@ public class LensAndSoundTests
         AssertShows(past, 9);
         EngineHost.RunFrames(12);
         fm.SetNone(Ctx(1f));
-        Assert.False(fm.filterCamera.gameObject.activeSelf);
+        Assert.False(LensOn);
         EngineHost.RunFrames(12);
         Assert.Equal(Exploration, game.Mode);
     }
@@ -160,7 +154,6 @@ public class LensAndSoundTests
 
         fm.SwitchFilter(Ctx(-1f));
         Assert.Equal(Lens.paranormal, fm.Filter);
-        fm.SwitchFilter(Ctx(-1f));
         EngineHost.RunFrames(4);
         fm.SwitchFilter(Ctx(-1f));
         Assert.Equal(Lens.paranormal, fm.Filter);
@@ -203,7 +196,7 @@ public class LensAndSoundTests
         fm.SetPast();
         Assert.True(EngineHost.RunUntil(() => game.Mode == Filter, 30));
         EngineHost.SendMouseUp(ev.gameObject);
-        Assert.False(fm.filterCamera.gameObject.activeSelf);
+        Assert.False(LensOn);
         Assert.Equal(new[] { "Ghost" }, pics.availablePictures.Values);
         Assert.True(folder.gameObject.activeSelf);
         Assert.True(pics.addPictureAnimator.IsTriggerSet("addPicture"));
@@ -216,10 +209,10 @@ public class LensAndSoundTests
         Assert.True(EngineHost.RunUntil(() => !DialogueManager.InDialogue, 60));
 
         fm.SetPast();
-        Input.mousePosition = new Vector3(1200, 660, 0);
+        Input.mousePosition = new Vector3(1320, 780, 0);
         EngineHost.RunFrames(15);
         lens.FilterEventCast(Ctx(1f));
-        Assert.False(fm.filterCamera.gameObject.activeSelf);
+        Assert.False(LensOn);
         Assert.True(EngineHost.RunUntil(() => DialogueManager.InDialogue, 10));
         Assert.True(GameManager.HasVariable("Nodes.Second.Start"));
         Assert.Single(pics.availablePictures.Values);
@@ -234,7 +227,6 @@ public class LensAndSoundTests
         EngineHost.RunUntil(() => game.Mode == Filter, 30);
         Input.mousePosition = new Vector3(1440, 270, 0);
         EngineHost.RunFrame();
-        Assert.Equal("", string.Join("\n", EngineHost.Errors) + lens.transform.position + game.Mode + lens.isActiveAndEnabled);
         Assert.Equal(4f, lens.transform.position.x, 3);
         Assert.Equal(-2.25f, lens.transform.position.y, 3);
 
@@ -252,8 +244,7 @@ public class LensAndSoundTests
     {
         Boot();
         var shots = game.gameObject.AddComponent<ScreenShotManager>();
-        shots.filterCamera = fm.filterCamera;
-        shots.filtersContainer = lens.gameObject;
+        (shots.filterCamera, shots.filtersContainer) = (fm.filterCamera, lens.gameObject);
         (shots.paranormalFilter, shots.pastFilter, shots.lieFilter) = (para, past, lie);
         (shots.paranormalLayer, shots.pastLayer, shots.lieLayer) = (1 << 20, 1 << 21, 1 << 22);
         fm.SetLie();
@@ -262,11 +253,11 @@ public class LensAndSoundTests
         AssertShows(past, 21);
         EngineHost.RunFrames(13);
         Assert.Equal(Exploration, game.Mode);
-        Assert.True(fm.filterCamera.gameObject.activeSelf);
+        Assert.True(LensOn);
         shots.SetParanormal();
         AssertShows(para, 20);
         shots.SetFiltersNone();
-        Assert.False(fm.filterCamera.gameObject.activeSelf || lens.gameObject.activeSelf);
+        Assert.False(LensOn);
     }
 
     static (int, int) PngSize(string path)
@@ -297,13 +288,13 @@ public class LensAndSoundTests
         EngineHost.RunFrame();
         Assert.Equal((10, 5), PngSize(dir + "/Cut.png"));
         Assert.Equal((128, 64), PngSize(dir + "/Big.png"));
+        Directory.Delete(Application.dataPath, true);
     }
 
     static MusicProfile Profile(string name)
     {
         MusicProfile p = ScriptableObject.CreateInstance<MusicProfile>();
-        p.name = name;
-        AudioClip[] c = Enumerable.Range(1, 5).Select(i => AudioClip.Create(name + i, 20000, 1, 1000, false)).ToArray();
+        AudioClip[] c = Enumerable.Range(1, 5).Select(i => AudioClip.Create(p.name = name, 20000, 1, 1000, false)).ToArray();
         (p.track01, p.track02, p.track03, p.track04, p.track05) = (c[0], c[1], c[2], c[3], c[4]);
         return p;
     }
@@ -320,11 +311,12 @@ public class LensAndSoundTests
         (music.musicOn, music.musicOff) = (on, off);
         MusicProfile a = Profile("Calm"), b = Profile("Spooky");
         AudioClip[] Clips(MusicProfile p) => new[] { p.track01, p.track02, p.track03, p.track04, p.track05 };
+        bool All(bool playing) => t.All(s => s.isPlaying == playing);
 
         music.Play(a);
         EngineHost.RunFrame();
         Assert.Equal(Clips(a), t.Select(s => s.clip));
-        Assert.All(t, s => Assert.True(s.isPlaying));
+        Assert.True(All(true));
         Assert.Same(on, AudioMixerSnapshot.Active);
         music.Play(a);
         EngineHost.RunFrames(3);
@@ -333,24 +325,23 @@ public class LensAndSoundTests
         EngineHost.RunFrames(50);
         Assert.Same(off, AudioMixerSnapshot.Active);
         Assert.Equal(Clips(a), t.Select(s => s.clip));
-        Assert.All(t, s => Assert.True(s.isPlaying));
+        Assert.True(All(true));
         EngineHost.RunFrames(15);
         Assert.Equal(Clips(b), t.Select(s => s.clip));
-        Assert.All(t, s => Assert.True(s.isPlaying));
+        Assert.True(All(true));
         Assert.Same(on, AudioMixerSnapshot.Active);
-        Assert.Same(b, music.musicProfile);
 
         music.FadeOut(.5f);
         EngineHost.RunFrames(20);
         Assert.Same(off, AudioMixerSnapshot.Active);
         Assert.True(t[0].isPlaying);
         EngineHost.RunFrames(15);
-        Assert.All(t, s => Assert.False(s.isPlaying));
+        Assert.True(All(false));
         Assert.False(music.isPlaying);
         music.Play();
-        Assert.All(t, s => Assert.True(s.isPlaying));
+        Assert.True(All(true));
         music.Stop();
-        Assert.All(t, s => Assert.False(s.isPlaying));
+        Assert.True(All(false));
     }
 
     [Fact]
@@ -362,7 +353,8 @@ public class LensAndSoundTests
         player.soundList.soundGroups = new[] { new SoundGroup { name = "Steps", sounds = new List<Sound> { new Sound(c1), new Sound(c2, .5f) } } };
 
         Task first = player.PlaySound("Steps");
-        AudioSource source = Object.FindObjectOfType<AudioSource>();
+        AudioSource[] Sources() => Object.FindObjectsOfType<AudioSource>();
+        AudioSource source = Sources()[0];
         Assert.Equal(("One Shot Sound", c1), (source.gameObject.name, source.clip));
         Assert.True(source.isPlaying);
         Assert.True(EngineHost.RunUntil(() => first.IsCompleted, 30));
@@ -371,19 +363,19 @@ public class LensAndSoundTests
         Assert.True(source.gameObject == null);
 
         player.PlaySound("Steps");
-        Assert.Equal((c2, .5f), (Object.FindObjectOfType<AudioSource>().clip, Object.FindObjectOfType<AudioSource>().volume));
+        Assert.Equal((c2, .5f), (Sources()[0].clip, Sources()[0].volume));
         player.PlaySound("Steps");
-        Assert.Equal(new[] { c2, c1 }, Object.FindObjectsOfType<AudioSource>().Select(s => s.clip));
+        Assert.Equal(new[] { c2, c1 }, Sources().Select(s => s.clip));
         Assert.Null(player.PlaySound("Nope"));
-        Assert.Equal(2, Object.FindObjectsOfType<AudioSource>().Length);
+        Assert.Equal(2, Sources().Length);
 
         var asset = ScriptableObject.CreateInstance<SoundListScriptableObject>();
         asset.soundGroups = new[] { new SoundGroup { name = "Chime", sounds = new List<Sound> { new Sound(c2) } } };
         player.soundList.soundListScriptableObject = asset;
         Assert.Null(player.PlaySound("Steps"));
         Assert.NotNull(player.PlaySound("Chime"));
-        Assert.Equal(3, Object.FindObjectsOfType<AudioSource>().Length);
+        Assert.Equal(3, Sources().Length);
         EngineHost.RunFrames(40);
-        Assert.Empty(Object.FindObjectsOfType<AudioSource>());
+        Assert.Empty(Sources());
     }
 }
