@@ -4,7 +4,6 @@ using System.Linq;
 using System.Reflection;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
@@ -33,16 +32,13 @@ public class ControlsAndLayoutTests
         return rt;
     }
 
-    // A UI element with an Image, its events created as a loaded scene has them, set up before it is enabled.
+    // A UI element with an Image, set up before it is enabled (as a loaded scene is).
     static T Ui<T>(Transform parent, float x, float y, float w = 100, float h = 50, Action<T> setup = null) where T : Component
     {
         var go = Rt(parent, x, y, w, h).gameObject;
         go.SetActive(false);
         if (typeof(T) != typeof(Image)) go.AddComponent<Image>();
         T c = go.AddComponent<T>();
-        foreach (FieldInfo f in typeof(T).GetFields(BindingFlags.Public | BindingFlags.Instance))
-            if (typeof(UnityEventBase).IsAssignableFrom(f.FieldType) && f.GetValue(c) == null)
-                f.SetValue(c, Activator.CreateInstance(f.FieldType));
         setup?.Invoke(c);
         go.SetActive(true);
         return c;

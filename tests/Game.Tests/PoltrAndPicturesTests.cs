@@ -312,6 +312,7 @@ public class PoltrAndPicturesTests
         pics.CloseButton();
         Assert.True(EngineHost.RunUntil(() => !DialogueManager.InDialogue, 10));
         Assert.True(Visited("Poltr.Shown"));
+        Assert.Empty(EngineHost.Errors);
     }
 
     static SaveState State(params string[] trueBools)
@@ -336,6 +337,7 @@ public class PoltrAndPicturesTests
         Assert.Same(ghost.sprite, Slot(1, 0).targetImage.sprite);
         Click(Slot(0, 0));
         Assert.True(Visited("AdaTalk.Start"));
+        Assert.Empty(EngineHost.Errors);
     }
 
     [Fact]
@@ -354,5 +356,6 @@ public class PoltrAndPicturesTests
         Assert.Equal("Clue Box :", folders[0].Label);
         Assert.Same(ghost.sprite, Slot(0, 0).targetImage.sprite);
         Assert.False(folders[1].gameObject.activeSelf);
+        Assert.Empty(EngineHost.Errors);
     }
 }
