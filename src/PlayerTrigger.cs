@@ -2,8 +2,9 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The 2D trigger: tells OnPlayerEnter and OnPlayerExit when GameManager's character enters or
-/// leaves the collider seen from the front (x and y), checked each frame.
+/// Tells OnPlayerEnter and OnPlayerExit when GameManager's character enters or leaves the
+/// collider, checked each frame. Only a change of side fires, so each crossing fires once. This
+/// one checks a 2D collider seen from the front (x and y); PlayerTrigger_3D checks a box.
 /// </summary>
 public class PlayerTrigger : MonoBehaviour
 {
@@ -17,10 +18,6 @@ public class PlayerTrigger : MonoBehaviour
     /// </summary>
     protected virtual void OnEnable()
     {
-        if (triggerCollider == null)
-        {
-            triggerCollider = GetComponent<Collider2D>();
-        }
         activeTriggers.Add(this);
         playerInside = PlayerIsInside();
     }
@@ -53,9 +50,20 @@ public class PlayerTrigger : MonoBehaviour
         {
             return false;
         }
-        // ClosestPoint gives the point itself when it lies inside the collider.
-        Vector2 point = GameManager.Instance.characterControl.transform.position;
-        return triggerCollider.ClosestPoint(point) == point;
+        return Contains(GameManager.Instance.characterControl.transform.position);
+    }
+
+    /// <summary>
+    /// ClosestPoint gives the point itself when it lies inside the collider.
+    /// </summary>
+    protected virtual bool Contains(Vector3 point)
+    {
+        if (triggerCollider == null)
+        {
+            triggerCollider = GetComponent<Collider2D>();
+        }
+        Vector2 point2D = point;
+        return triggerCollider.ClosestPoint(point2D) == point2D;
     }
 
     /// <summary>
