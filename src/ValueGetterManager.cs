@@ -11,64 +11,27 @@ public class ValueGetterManager : MonoBehaviour
 {
     public string keyword = "_scene";
 
-    public bool HasValue(string name, out SaveValue saveValue)
+    /// <summary>
+    /// The current values, under their full names, read through Save's own typed look-ups.
+    /// </summary>
+    Save CurrentValues()
     {
-        string fullName = keyword + "." + name;
-        if (fullName == CommonVariables.Scene)
+        Save values = new Save();
+        values.SetVariable(CommonVariables.Scene, SceneManager.GetActiveScene().name);
+        if (GameManager.Instance)
         {
-            saveValue = new SaveValue(SceneManager.GetActiveScene().name);
-            return true;
+            values.SetVariable(CommonVariables.Gate, GameManager.Instance.save.gate ?? "");
         }
-        if (fullName == CommonVariables.Gate && GameManager.Instance)
-        {
-            saveValue = new SaveValue(GameManager.Instance.save.gate ?? "");
-            return true;
-        }
-        saveValue = null;
-        return false;
+        return values;
     }
 
-    public bool HasNumber(string name, out float floatValue)
-    {
-        if (HasValue(name, out SaveValue saveValue) && saveValue.type == VariableType.Number)
-        {
-            floatValue = saveValue.asFloat;
-            return true;
-        }
-        floatValue = 0;
-        return false;
-    }
+    public bool HasValue(string name, out SaveValue saveValue) => CurrentValues().HasVariable(keyword + "." + name, out saveValue);
 
-    public bool HasString(string name, out string stringValue)
-    {
-        if (HasValue(name, out SaveValue saveValue) && saveValue.type == VariableType.String)
-        {
-            stringValue = saveValue.asString;
-            return true;
-        }
-        stringValue = "";
-        return false;
-    }
+    public bool HasNumber(string name, out float floatValue) => CurrentValues().HasNumber(keyword + "." + name, out floatValue);
 
-    public bool HasBool(string name, out bool boolValue)
-    {
-        if (HasValue(name, out SaveValue saveValue) && saveValue.type == VariableType.Bool)
-        {
-            boolValue = saveValue.asBool;
-            return true;
-        }
-        boolValue = false;
-        return false;
-    }
+    public bool HasString(string name, out string stringValue) => CurrentValues().HasString(keyword + "." + name, out stringValue);
 
-    public bool HasVector(string name, out Vector4 vectorValue)
-    {
-        if (HasValue(name, out SaveValue saveValue) && saveValue.type == VariableType.Vector)
-        {
-            vectorValue = saveValue.asVector;
-            return true;
-        }
-        vectorValue = Vector4.zero;
-        return false;
-    }
+    public bool HasBool(string name, out bool boolValue) => CurrentValues().HasBool(keyword + "." + name, out boolValue);
+
+    public bool HasVector(string name, out Vector4 vectorValue) => CurrentValues().HasVector(keyword + "." + name, out vectorValue);
 }
