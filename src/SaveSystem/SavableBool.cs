@@ -1,15 +1,11 @@
 namespace SaveSystem
 {
     /// <summary>
-    /// A bool that lives in the game's save under saveLocation. It is read and written at the moment
-    /// it is used, so a change made elsewhere (by a dialogue, for example) is seen at once.
+    /// A bool that lives in the game's save under saveLocation.
     /// </summary>
     [System.Serializable]
-    public class SavableBool : ISavableField
+    public class SavableBool : SavableField<bool>
     {
-        public bool defaultValue;
-        public string saveLocation;
-
         public SavableBool()
         {
         }
@@ -20,31 +16,8 @@ namespace SaveSystem
             this.saveLocation = saveLocation;
         }
 
-        /// <summary>
-        /// Gives defaultValue while the save holds no bool under saveLocation.
-        /// </summary>
-        public bool Value
-        {
-            get
-            {
-                if (GameManager.HasBool(saveLocation, out bool value))
-                    return value;
-                return defaultValue;
-            }
-            set
-            {
-                GameManager.SetVariable(saveLocation, value);
-            }
-        }
-
-        /// <summary>
-        /// Writes the default into the save when nothing is stored there yet.
-        /// </summary>
-        public void Initialize()
-        {
-            if (GameManager.Instance && !string.IsNullOrEmpty(saveLocation) && !GameManager.HasVariable(saveLocation))
-                GameManager.SetVariable(saveLocation, defaultValue);
-        }
+        protected override bool Read(out bool value) => GameManager.HasBool(saveLocation, out value);
+        protected override void Write(bool value) => GameManager.SetVariable(saveLocation, value);
 
         public static implicit operator bool(SavableBool savableBool)
         {

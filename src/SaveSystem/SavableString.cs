@@ -1,17 +1,14 @@
 namespace SaveSystem
 {
     /// <summary>
-    /// A string that lives in the game's save under saveLocation, read and written at the moment it
-    /// is used.
+    /// A string that lives in the game's save under saveLocation.
     /// </summary>
     [System.Serializable]
-    public class SavableString : ISavableField
+    public class SavableString : SavableField<string>
     {
-        public string defaultValue = "";
-        public string saveLocation;
-
         public SavableString()
         {
+            defaultValue = "";
         }
 
         public SavableString(string defaultValue, string saveLocation)
@@ -20,31 +17,8 @@ namespace SaveSystem
             this.saveLocation = saveLocation;
         }
 
-        /// <summary>
-        /// Gives defaultValue while the save holds no string under saveLocation.
-        /// </summary>
-        public string Value
-        {
-            get
-            {
-                if (GameManager.HasString(saveLocation, out string value))
-                    return value;
-                return defaultValue;
-            }
-            set
-            {
-                GameManager.SetVariable(saveLocation, value);
-            }
-        }
-
-        /// <summary>
-        /// Writes the default into the save when nothing is stored there yet.
-        /// </summary>
-        public void Initialize()
-        {
-            if (GameManager.Instance && !string.IsNullOrEmpty(saveLocation) && !GameManager.HasVariable(saveLocation))
-                GameManager.SetVariable(saveLocation, defaultValue);
-        }
+        protected override bool Read(out string value) => GameManager.HasString(saveLocation, out value);
+        protected override void Write(string value) => GameManager.SetVariable(saveLocation, value);
 
         public static implicit operator string(SavableString savableString)
         {
