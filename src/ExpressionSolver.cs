@@ -90,10 +90,7 @@ public static class ExpressionSolver
             Debug.LogError("Too many components in the vector \"" + expression + "\"");
             return Vector4.zero;
         }
-        float[] components = new float[4];
-        for (int i = 0; i < parts.Count; i++)
-            components[i] = SolveFloatExpression(parts[i]);
-        return new Vector4(components[0], components[1], components[2], components[3]);
+        return parts.ConvertAll(SolveFloatExpression).ToVector4();
     }
 
     static List<string> SplitTopLevel(string text)
