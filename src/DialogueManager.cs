@@ -31,7 +31,6 @@ public class DialogueManager : MonoBehaviour
     public bool hasQuit => waitingForChoice && dialogueBranchInfo.quit != null;
 
     private DialogueTree currentTree;
-    private GameManager.GameMode foundMode;
     private Coroutine routine;
     private int runId;
     private readonly List<DialogueCommand> endCommands = new List<DialogueCommand>();
@@ -64,7 +63,6 @@ public class DialogueManager : MonoBehaviour
         endCommands.Clear();
         dialogueBranchInfo = NoChoices();
 
-        foundMode = GameManager.Instance.Mode;
         GameManager.Instance.Mode = GameManager.Instance.InTutorial ? GameManager.GameMode.tutorialDialogue : GameManager.GameMode.dialogue;
 
         if (dialogueBox) dialogueBox.SetActive(true);
@@ -106,13 +104,15 @@ public class DialogueManager : MonoBehaviour
     #region Choices
 
     /// <summary>
-    /// The definitive choice at index, as shown by the choice box's button of that index.
+    /// The choice shown by the choice box's button of that index: the definitive choices, then the
+    /// investigation ones.
     /// </summary>
     public void MakeChoice(int index)
     {
-        if (!waitingForChoice || index >= dialogueBranchInfo.definitive.Count) return;
+        if (!waitingForChoice) return;
 
-        Choose(dialogueBranchInfo.definitive[index].output?.item);
+        if (index < dialogueBranchInfo.definitive.Count) Choose(dialogueBranchInfo.definitive[index].output?.item);
+        else MakeInvestigationChoice(index - dialogueBranchInfo.definitive.Count);
     }
 
     /// <summary>
@@ -321,14 +321,24 @@ public class DialogueManager : MonoBehaviour
         }
 
         CommandManager commandManager = GameManager.Instance.commandManager;
+        TransitionScreenManager screen = GameManager.Instance.transitionScreenManager;
         bool hide = command.hideDialogueBox && dialogueBox;
 
         if (hide) dialogueBox.SetActive(false);
+        if (command.fadeToBlack)
+        {
+            screen.CloseScreen(TransitionScreenManager.TransitionType.Fade, true);
+            while (screen.Open)
+            {
+                yield return null;
+            }
+        }
         commandManager.Invoke(command);
         while (command.waitForActionToEnd && commandManager.ActionRunning)
         {
             yield return null;
         }
+        if (command.fadeToBlack) screen.OpenScreen(TransitionScreenManager.TransitionType.Fade, true);
         if (hide && activeDialogue == this) dialogueBox.SetActive(true);
     }
 
@@ -349,7 +359,7 @@ public class DialogueManager : MonoBehaviour
 
         waitingForChoice = true;
 
-        if (choiceBox && branchInfo.definitive.Count > 0)
+        if (choiceBox && branchInfo.HasNonPictureChoices)
         {
             JoinChoiceButtons();
             choiceBox.DisplayChoices(branchInfo);
@@ -365,7 +375,7 @@ public class DialogueManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Button i of the choice box takes definitive choice i; joined once, at the first branch.
+    /// Button i of the choice box takes the choice it shows; joined once, at the first branch.
     /// </summary>
     private void JoinChoiceButtons()
     {
@@ -420,8 +430,8 @@ public class DialogueManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Clears the UI and gives back the mode found at the start, then runs the end commands, so a
-    /// command that changes the mode or the scene has the last word.
+    /// Clears the UI and ends in exploration, or in tutorial for a tutorial dialogue, then runs the
+    /// end commands, so a command that changes the mode or the scene has the last word.
     /// </summary>
     private void Finish()
     {
@@ -442,7 +452,7 @@ public class DialogueManager : MonoBehaviour
         if (pointer) pointer.Target = null;
         if (dialogueBox) dialogueBox.SetActive(false);
 
-        GameManager.Instance.Mode = foundMode;
+        GameManager.Instance.Mode = GameManager.Instance.InTutorial ? GameManager.GameMode.tutorial : GameManager.GameMode.exploration;
 
         DialogueCommand[] commands = endCommands.ToArray();
         endCommands.Clear();

@@ -45,7 +45,8 @@ public class FilterManager : SaveSystem.SavableMonobehaviour
 
     /// <summary>
     /// Camera and lens container switch at once, but the mode change waits a short while past the
-    /// end of the frame before it is applied.
+    /// end of the frame before it is applied; turning off then leaves only the lens's own mode, so
+    /// a mode set meanwhile (a dialogue) stays.
     /// </summary>
     async void SetUseFilter(bool value)
     {
@@ -62,7 +63,7 @@ public class FilterManager : SaveSystem.SavableMonobehaviour
             await UniTask.Yield(PlayerLoopTiming.LastPostLateUpdate);
             if (value)
                 GameManager.Instance.Mode = GameManager.GameMode.filter;
-            else if (GameManager.Instance.Mode != GameManager.GameMode.loading)
+            else if (GameManager.Instance.Mode == GameManager.GameMode.filter)
                 GameManager.Instance.Mode = GameManager.GameMode.exploration;
         }
 

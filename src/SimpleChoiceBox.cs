@@ -13,16 +13,17 @@ public class SimpleChoiceBox : MonoBehaviour
 	public List<ButtonPlus> options;
 
 	/// <summary>
-	/// Shows one button per definitive choice, hiding extra buttons; choices beyond the button
-	/// count are not shown.
+	/// Shows one button per definitive choice, then one per investigation choice, hiding extra
+	/// buttons; choices beyond the button count are not shown.
 	/// </summary>
 	public void DisplayChoices(DialogueBranchInfo dialogueBranchInfo) {
 		optionsContainer.SetActive(true);
+		List<DialogueChoice> choices = dialogueBranchInfo.definitive.Concat(dialogueBranchInfo.investigation).ToList();
 		
 		for (int i = 0; i < options.Count; i++) {
-			if (i < dialogueBranchInfo.definitive.Count) {
+			if (i < choices.Count) {
 				options[i].gameObject.SetActive(true);
-				options[i].label.text = dialogueBranchInfo.definitive[i].choiceLine;
+				options[i].label.text = choices[i].choiceLine;
 			} else {
 				options[i].gameObject.SetActive(false);
 			}

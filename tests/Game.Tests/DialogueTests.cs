@@ -214,33 +214,54 @@ public class DialogueTests
     }
 
     [Fact]
-    public void BranchButtonChoosesAndInvestigationRecordIsSaved()
+    public void BranchButtonsTakeDefinitiveThenInvestigationChoicesAndRecordIsSaved()
     {
         Boot();
-        DialogueNode left = Node("Left", Set("Picked", "left")), right = Node("Right", Set("Picked", "right"));
-        DialogueNode ask = Node("Ask"), look = Node("Look", Set("Looked", "yes"));
-        look.output = Out(ask);
+        DialogueNode right = Node("Right", Set("Picked", "right"));
+        DialogueNode ask = Node("Ask"), look = Node("Look", Set("Looked", "yes")), listen = Node("Listen", Set("Listened", "yes"));
+        look.output = listen.output = Out(ask);
         DialogueBranch branch = New<DialogueBranch>();
-        branch.Definitive.AddRange(new[] { Choice("Go left", left), Choice("Go right", right) });
-        branch.Investigation.Add(Choice("Look around", look));
+        branch.Definitive.Add(Choice("Go right", right));
+        branch.Investigation.AddRange(new[] { Choice("Look around", look), Choice("Listen", listen) });
         (branch.defaultPicture, branch.quit) = (Out(null), Out(null));
         ask.elements.Add(branch);
         const string record = "Nodes.Crossroads.Ask.Investigation0";
 
-        dm.StartDialogue(Tree("Crossroads", ask, left, right, look), "Ask");
+        dm.StartDialogue(Tree("Crossroads", ask, right, look, listen), "Ask");
         Assert.True(EngineHost.RunUntil(() => choices.optionsContainer.activeSelf, 10));
-        Assert.Equal(new[] { "Go left", "Go right" }, choices.options.Take(2).Select(o => o.label.text));
-        Assert.False(choices.options[2].gameObject.activeSelf);
-        Assert.Equal("_alreadySeen|0|_visited|", Saved(record));
+        Assert.Equal(new[] { "Go right", "Look around", "Listen" }, choices.options.Select(o => o.label.text));
+        Assert.Equal("_alreadySeen|0|1|_visited|", Saved(record));
 
-        dm.MakeInvestigationChoice(0);
-        Assert.True(EngineHost.RunUntil(() => GameManager.HasVariable("Looked") && choices.optionsContainer.activeSelf, 10));
-        Assert.Equal("_alreadySeen|0|_visited|0|", Saved(record));
+        choices.options[2].OnPointerClick(new PointerEventData(EventSystem.current));
+        Assert.True(EngineHost.RunUntil(() => GameManager.HasVariable("Listened") && choices.optionsContainer.activeSelf, 10));
+        Assert.False(GameManager.HasVariable("Looked"));
+        Assert.Equal("_alreadySeen|0|1|_visited|1|", Saved(record));
 
-        choices.options[1].OnPointerClick(new PointerEventData(EventSystem.current));
+        choices.options[0].OnPointerClick(new PointerEventData(EventSystem.current));
         Assert.True(EngineHost.RunUntil(() => !DialogueManager.InDialogue, 10));
         Assert.Equal("right", Saved("Picked"));
         Assert.False(choices.optionsContainer.activeSelf);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void FadeToBlackCommandRunsBehindTheClosedScreenThenOpensIt()
+    {
+        Boot();
+        Animator curtain = game.transitionScreenManager.animator = game.transitionScreenManager.gameObject.AddComponent<Animator>();
+        float closureWhenRun = -1;
+        game.commandManager.commands["Shake"].AddListener(p => closureWhenRun = curtain.GetFloat("Closure"));
+        DialogueCommand command = Command("soft");
+        command.fadeToBlack = true;
+
+        dm.StartDialogue(Tree("Dark", Node("Start", command)), "Start");
+        EngineHost.RunFrames(2);
+        Assert.Empty(commands);
+        Assert.Equal((int)TransitionScreenManager.TransitionType.Fade, curtain.GetInteger("TransitionType"));
+        Assert.True(EngineHost.RunUntil(() => !DialogueManager.InDialogue, 120));
+        Assert.Equal(new[] { "soft" }, commands);
+        Assert.Equal(1, closureWhenRun);
+        Assert.True(EngineHost.RunUntil(() => curtain.GetFloat("Closure") == 0, 120));
         Assert.Empty(EngineHost.Errors);
     }
 
@@ -362,7 +383,7 @@ public class DialogueTests
     }
 
     [Fact]
-    public void MissingStartNodeLogsAndModeFoundIsGivenBack()
+    public void MissingStartNodeLogsAndTutorialDialogueEndsInTutorial()
     {
         Boot();
         DialogueTree tree = Tree("Talk", Node("Start", Wait(.1f)));

@@ -207,6 +207,7 @@ public class LensAndSoundTests
         Assert.True(EngineHost.RunUntil(() => DialogueManager.activeDialogue == game.simpleDialogueManager, 10));
         Assert.True(GameManager.HasVariable("Nodes.First.Start"));
         Assert.True(EngineHost.RunUntil(() => !DialogueManager.InDialogue, 60));
+        Assert.Equal(Exploration, game.Mode);
 
         fm.SetPast();
         Input.mousePosition = new Vector3(1320, 780, 0);
@@ -216,6 +217,26 @@ public class LensAndSoundTests
         Assert.True(EngineHost.RunUntil(() => DialogueManager.InDialogue, 10));
         Assert.True(GameManager.HasVariable("Nodes.Second.Start"));
         Assert.Single(pics.availablePictures.Values);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void ClickEventTurnsLensOffAndItsDialogueKeepsItsModeToItsEnd()
+    {
+        Boot();
+        bool clicked = false;
+        ev.clickEvent.AddPersistentListener(() => clicked = true);
+        ev.addPicture = false;
+        fm.SetPast();
+        Assert.True(EngineHost.RunUntil(() => game.Mode == Filter, 30));
+        EngineHost.SendMouseUp(ev.gameObject);
+        Assert.True(clicked);
+        Assert.False(LensOn);
+        Assert.Same(game.simpleDialogueManager, DialogueManager.activeDialogue);
+        EngineHost.RunFrames(20);
+        Assert.Equal(GameManager.GameMode.dialogue, game.Mode);
+        Assert.True(EngineHost.RunUntil(() => !DialogueManager.InDialogue, 60));
+        Assert.Equal(Exploration, game.Mode);
         Assert.Empty(EngineHost.Errors);
     }
 

@@ -271,10 +271,16 @@ public class PoltrAndPicturesTests
     {
         Boot();
         pics.AddPicture("OldGhost", false);
+        PhoneKey();
+        poltr.SetMode("pictures");
         Click(Slot(0, 0));
-        Assert.Equal(Mode.dialogue, game.Mode);
+        Assert.Equal((Page.hidden, Mode.dialogue), (poltr.Mode, game.Mode));
         Assert.True(Visited("GhostTalk.Start"));
         Assert.True(EngineHost.RunUntil(() => !DialogueManager.InDialogue, 60));
+        Assert.Equal(Mode.exploration, game.Mode);
+        PhoneKey();
+        Assert.Equal((Page.mainPage, Mode.phoneMenu), (poltr.Mode, game.Mode));
+        PhoneKey();
 
         poltr.StartPoltrDialogue();
         EngineHost.RunFrames(2);
