@@ -59,8 +59,6 @@ public class ButtonPlus : UnityEngine.UI.Button, IPointerEnterHandler, ICanIgnor
         if (interactable && EventSystem.current.currentSelectedGameObject != base.gameObject)
         {
             Select();
-            // Calls OnSelect directly after Select, so onHighlight can run twice on one entry.
-            OnSelect(eventData);
         }
     }
 

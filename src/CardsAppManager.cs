@@ -111,8 +111,9 @@ public class CardsAppManager : SaveSystem.SavableMonobehaviour
 
         // Characters whose cards are already known skip the guessing step and show their cards at
         // once.
-        if (GameManager.Instance.charactersManager.characterList.hasItem(name, out selectedCharacter))
+        if (GameManager.Instance.charactersManager.characterList.hasItem(name, out Character character))
         {
+            selectedCharacter = character;
             portrait.sprite = selectedCharacter.icon;
             if (GameManager.Instance.charactersManager.CharacterCardsKnown(name))
             {

@@ -88,9 +88,7 @@ public class ColumnLayoutGroup : LayoutGroup
         int maxNumberColumns = MaxColumnCount();
         columnCount = 1;
         float curGroupSize = 0;
-        // Starts at 1, so the first child never adds to a group; with zero or one child the count
-        // stays at 1.
-        for (int i = 1; i < rectChildren.Count; i++)
+        for (int i = 0; i < rectChildren.Count; i++)
         {
             RectTransform child = rectChildren[i];
 
@@ -116,7 +114,7 @@ public class ColumnLayoutGroup : LayoutGroup
 
         // Compute height base for columns.
         float totalHeight = 0f;
-        for (int i = 1; i < rectChildren.Count; i++)
+        for (int i = 0; i < rectChildren.Count; i++)
         {
             RectTransform child = rectChildren[i];
 

@@ -68,6 +68,9 @@ public class Condition
 			testType = source.testType;
 			variableB = source.variableB;
 			logicalOperator = source.logicalOperator;
+			if (source.Complex) {
+				conditionA = new Condition(source.conditionA);
+			}
 			conditionB = new Condition(source.conditionB);
 			Debug.Log("Copy condition success");
 		}

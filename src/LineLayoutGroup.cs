@@ -95,9 +95,9 @@ public class LineLayoutGroup : LayoutGroup
 
             // Update line
             LastLine.size.y = Mathf.Max(LastLine.size.y, child.rect.size.y);
-            // Records the line width before this child is added; a child that overflows still
-            // changes this line's height before it is moved.
-            LastLine.size.x = lineWidth;
+            // Records the line width before this child is added, less the spacing after the last
+            // child; a child that overflows still changes this line's height before it is moved.
+            LastLine.size.x = lineWidth - horizontalSpacing;
 
             lineWidth += child.rect.size.x;
 
@@ -117,8 +117,6 @@ public class LineLayoutGroup : LayoutGroup
 
             childInfo.lineIndex = lastLineIndex;
 
-            // Adds trailing spacing after every child, so the last line's recorded width also
-            // includes one spacing.
             lineWidth += horizontalSpacing;
         }
 
@@ -126,7 +124,7 @@ public class LineLayoutGroup : LayoutGroup
         {
             layoutPanelHeight += LastLine.size.y;
 
-            LastLine.size.x = lineWidth;
+            LastLine.size.x = lineWidth - horizontalSpacing;
         }
 
         // Match rect transform

@@ -98,7 +98,6 @@ public class ScrollToPosition
         }
 
         selected = 0;
-        SetScroll(0);
 
         // With visibleRange (1, 3), up to three options fit and scrolling, dragging and arrows are
         // all turned off.
@@ -108,6 +107,7 @@ public class ScrollToPosition
             previousArrow.SetActive(!allOptionsFitInRange);
         if (nextArrow)
             nextArrow.SetActive(!allOptionsFitInRange);
+        SetScroll(0);
     }
 
     /// <summary>

@@ -77,9 +77,8 @@ public class StateButton : Selectable,
     protected override void Start()
     {
         base.Start();
-        // Set in Start, after the OnEnable transition has already run, so the animator may show
-        // the old state until the next transition.
         state = startState;
+        DoIntStateTransition();
     }
 
     protected override void OnEnable()

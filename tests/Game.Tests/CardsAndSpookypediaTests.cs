@@ -174,6 +174,8 @@ public class CardsAndSpookypediaTests
 
 		Click(app.backButton);
 		Click(slots[0]);
+		app.SelectCharacter("Nobody");
+		Assert.Same(ann, app.selectedCharacter);
 		Assert.Empty(app.selectedTastes);
 		Assert.DoesNotContain(toggles.Values, t => t.isOn);
 		foreach (Taste t in new[] { Taste.books, Taste.music, Taste.nature })

@@ -63,7 +63,7 @@ public class ControlsAndLayoutTests
 
         Es.MovePointer(new Vector2(200, 500));
         Assert.Same(button.gameObject, Es.currentSelectedGameObject);
-        Assert.True(highlights > 0);
+        Assert.Equal(1, highlights);
         Es.Click(new Vector2(200, 500));
         Assert.Equal(1, clicks);
 
@@ -142,6 +142,14 @@ public class ControlsAndLayoutTests
         sb.SetStateWithoutEvents(1);
         Assert.Equal(new[] { 1, 2, 0, 2 }, states);
         Assert.Equal(1, sb.GetComponent<Animator>().GetInteger("State"));
+
+        var started = Ui<StateButton>(canvas, 900, 900, setup: s =>
+        {
+            (s.startState, s.stateCount, s.intStateTransition) = (2, 3, StateButton.IntStateTransition.Animation);
+            s.gameObject.AddComponent<Animator>();
+        });
+        EngineHost.RunFrame();
+        Assert.Equal(2, started.GetComponent<Animator>().GetInteger("State"));
     }
 
     [Fact]
@@ -231,8 +239,13 @@ public class ControlsAndLayoutTests
 
         line.alignment = LineLayoutGroup.Alignment.justify;
         LayoutRebuilder.ForceRebuildLayoutImmediate(panel);
-        Near(250, kids[1].anchoredPosition.x);
-        Near(250, kids[3].anchoredPosition.x);
+        Near(260, kids[1].anchoredPosition.x);
+        Near(260, kids[3].anchoredPosition.x);
+
+        line.alignment = LineLayoutGroup.Alignment.right;
+        LayoutRebuilder.ForceRebuildLayoutImmediate(panel);
+        Near(150, kids[0].anchoredPosition.x);
+        Near(260, kids[3].anchoredPosition.x);
     }
 
     [Fact]
@@ -251,6 +264,12 @@ public class ControlsAndLayoutTests
         columns.alignment = ColumnLayoutGroup.Alignment.Center;
         LayoutRebuilder.ForceRebuildLayoutImmediate(panel);
         Near(310, kids[4].anchoredPosition.x);
+
+        kids[0].sizeDelta = new Vector2(100, 200);
+        foreach (var k in kids.Skip(1)) k.sizeDelta = new Vector2(100, 20);
+        LayoutRebuilder.ForceRebuildLayoutImmediate(panel);
+        Assert.Equal(new Vector2(255, -10), kids[1].anchoredPosition);
+        Near(200, panel.sizeDelta.y);
     }
 
     [Fact]
@@ -292,6 +311,7 @@ public class ControlsAndLayoutTests
         });
         // Keyframes 1..3 are the visible slots, at y 665, 540 and 415.
         Near(665, buttons[0].transform.position.y);
+        Assert.False(prev.gameObject.activeSelf);
         var side = new Vector2(1040, 540);
 
         Es.SetSelectedGameObject(buttons[0].gameObject);
@@ -324,6 +344,11 @@ public class ControlsAndLayoutTests
         EngineHost.RunFrames(120);
         Assert.Equal(3f, scroll.ScrollTime);
         Near(415, buttons[5].transform.position.y);
+
+        foreach (var b in buttons.Skip(2)) b.gameObject.SetActive(false);
+        scroll.gameObject.SetActive(false);
+        scroll.gameObject.SetActive(true);
+        Near(602.5f, buttons[0].transform.position.y);
     }
 
     [Fact]

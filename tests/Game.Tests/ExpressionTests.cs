@@ -67,6 +67,8 @@ public class ExpressionTests
         Assert.True(Join(yes(), LogicalOperator.xor, no()).Result);
         Assert.False(Join(yes(), LogicalOperator.xor, yes()).Result);
         Assert.True(Join(Join(no(), LogicalOperator.or, yes()), LogicalOperator.and, yes()).Result);
+        Assert.False(new Condition(Join(yes(), LogicalOperator.and, no())).Result);
+        Assert.True(new Condition(Join(no(), LogicalOperator.or, yes())).Result);
     }
 
     static void Run(VariableType type, string variable, string value,
