@@ -235,8 +235,8 @@ namespace UnityEngine
                 return list;
             }
 
-            // As the engine's deserialization does: a serialized field of a list, array, UnityEvent or plain
-            // serializable class is never left null.
+            // As the engine's deserialization does: a serialized field of a string, list, array, UnityEvent or plain
+            // serializable class is never left null, and a serializable struct's fields are filled too.
             internal static void FillDefaults(object o, int depth = 0)
             {
                 if (depth > 5) return;
@@ -247,35 +247,43 @@ namespace UnityEngine
                     var v = f.GetValue(o);
                     if (v == null)
                     {
-                        if (t.IsArray) v = Array.CreateInstance(t.GetElementType(), 0);
+                        if (t == typeof(string)) v = "";
+                        else if (t.IsArray) v = Array.CreateInstance(t.GetElementType(), 0);
                         else if (t.IsClass && !t.IsAbstract && t != typeof(string) && !typeof(Delegate).IsAssignableFrom(t)
                             && (typeof(Events.UnityEventBase).IsAssignableFrom(t) || !IsEngineType(t) && (t.IsSerializable || typeof(IList).IsAssignableFrom(t)))
                             && t.GetConstructor(Type.EmptyTypes) != null) v = Activator.CreateInstance(t);
                         else continue;
                         f.SetValue(o, v);
                     }
-                    if (t.IsClass && !t.IsArray && t != typeof(string) && !IsEngineType(t) && t.IsSerializable && !(v is IList)) FillDefaults(v, depth + 1);
+                    if (!t.IsPrimitive && !t.IsEnum && !t.IsArray && t != typeof(string) && !IsEngineType(t) && t.IsSerializable && !(v is IList))
+                    {
+                        FillDefaults(v, depth + 1);
+                        if (t.IsValueType) f.SetValue(o, v);
+                    }
                 }
             }
 
+            // Serialized fields only, with the source's OnBeforeSerialize before and the copy's OnAfterDeserialize after.
             public void CopyFields(object src, object dst)
             {
+                (src as ISerializationCallbackReceiver)?.OnBeforeSerialize();
                 foreach (var f in Fields(src.GetType()))
                 {
-                    var v = f.GetValue(src);
-                    if (!IsEngineType(f.DeclaringType) && !Serializable(f.FieldType, v)) continue;
-                    f.SetValue(dst, Copy(v));
+                    if (!IsEngineType(f.DeclaringType) && !Serializable(f.FieldType)) continue;
+                    f.SetValue(dst, Copy(f.GetValue(src)));
                 }
+                (dst as ISerializationCallbackReceiver)?.OnAfterDeserialize();
             }
 
-            static bool Serializable(Type t, object v)
+            // Primitives, enums, strings, objects, engine types and the game's [Serializable] classes and structs,
+            // and arrays and List<T> of those; not a Dictionary, an interface or a delegate.
+            static bool Serializable(Type t)
             {
-                if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
-                if (typeof(Delegate).IsAssignableFrom(t)) return false;
-                if (v == null) return true;
-                var vt = v.GetType();
-                if (vt.IsArray || vt.IsValueType || v is IList || v is IDictionary) return true;
-                return vt.IsSerializable || vt.IsDefined(typeof(SerializableAttribute), false) || IsEngineType(vt);
+                if (t.IsArray) t = t.GetElementType();
+                else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) t = t.GetGenericArguments()[0];
+                if (t.IsInterface || typeof(Delegate).IsAssignableFrom(t)) return false;
+                return t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || IsEngineType(t)
+                    || t.Assembly != typeof(object).Assembly && t.IsDefined(typeof(SerializableAttribute), false);
             }
 
             public object Copy(object v)
@@ -291,7 +299,7 @@ namespace UnityEngine
                     var fields = t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
                     if (fields.All(f => f.FieldType.IsPrimitive || f.FieldType.IsEnum)) return v;
                     object boxed = RuntimeHelpers.GetUninitializedObject(t);
-                    foreach (var f in fields) f.SetValue(boxed, Copy(f.GetValue(v)));
+                    CopyFields(v, boxed);
                     return boxed;
                 }
                 if (copies.TryGetValue(v, out var done)) return done;
@@ -302,19 +310,11 @@ namespace UnityEngine
                     for (int i = 0; i < arr.Length; i++) na.SetValue(Copy(arr.GetValue(i)), i);
                     return na;
                 }
-                if (!(v is IList || v is IDictionary || t.IsSerializable)) return v;
+                if (!(v is IList || t.IsSerializable)) return v;
                 object copy;
                 try { copy = Activator.CreateInstance(t, true); }
                 catch (MissingMethodException) { copy = RuntimeHelpers.GetUninitializedObject(t); }
                 copies[v] = copy;
-                if (v is IDictionary dict)
-                {
-                    var nd = (IDictionary)copy;
-                    nd.Clear();
-                    foreach (DictionaryEntry e in dict) nd[Copy(e.Key)] = Copy(e.Value);
-                    CopyAllFieldsExceptBase(v, copy, typeof(Dictionary<,>));
-                    return copy;
-                }
                 if (v is IList list)
                 {
                     var nl = (IList)copy;
@@ -327,7 +327,7 @@ namespace UnityEngine
                 return copy;
             }
 
-            // Fields a subclass of List/Dictionary adds (the collection's own storage is copied item by item).
+            // Fields a subclass of List adds (the collection's own storage is copied item by item).
             void CopyAllFieldsExceptBase(object src, object dst, Type baseDef)
             {
                 for (var t = src.GetType(); t != null && !(t.IsGenericType && t.GetGenericTypeDefinition() == baseDef) && t != typeof(object); t = t.BaseType)
@@ -349,5 +349,11 @@ namespace UnityEngine
                 return result;
             }
         }
+    }
+
+    public interface ISerializationCallbackReceiver
+    {
+        void OnBeforeSerialize();
+        void OnAfterDeserialize();
     }
 }

@@ -137,6 +137,33 @@ public class SaveTests
         Assert.True(GameManager.HasVariable("Probe.item"));
     }
 
+    [Fact]
+    public void ClonedTablesKeepTheirPairsAndBareFieldsRead()
+    {
+        TestScene.Boot();
+        var log = new List<string>();
+        EventManager events = new GameObject("Events").AddComponent<EventManager>();
+        foreach (string name in new[] { "Open", "Close" })
+        {
+            var command = new EventManager.Command { commandEvent = new UnityEngine.Events.UnityEvent() };
+            command.commandEvent.AddPersistentListener(() => log.Add(name));
+            events.commands.Add(name, command);
+        }
+        SaveState state = ScriptableObject.CreateInstance<SaveState>();
+        foreach (string name in new[] { "A", "B", "C" }) state.save.SetVariable(name, name);
+
+        EventManager eventsClone = UnityEngine.Object.Instantiate(events.gameObject).GetComponent<EventManager>();
+        Save saveClone = UnityEngine.Object.Instantiate(state).save;
+        eventsClone.Invoke("Open");
+        eventsClone.Invoke("Close");
+        Assert.Equal(new[] { "Open", "Close" }, log);
+        Assert.True(saveClone.HasString("C", out string c) && c == "C" && saveClone.variables.Count == 3);
+
+        GameObject bare = new GameObject("Bare");
+        Assert.Equal("", (string)bare.AddComponent<Spookypedia.MainPageManager>().tutorialTag);
+        Assert.False(bare.AddComponent<FilterManager>().hasFilter(FilterManager.FilterType.past));
+    }
+
     static DialogueChoice Choice(string line, BaseNode target)
     {
         DialogueChoice choice = ScriptableObject.CreateInstance<DialogueChoice>();

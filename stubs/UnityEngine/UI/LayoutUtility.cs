@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's uGUI LayoutUtility (not the real engine): the min/preferred/flexible size
 // of a RectTransform from its enabled ILayoutElement components (highest layoutPriority wins, largest value
-// among equals); with none, the preferred size is the element's current rect size and min/flexible are 0.
+// among equals); with none, all three are 0.
 using System;
 using System.Collections.Generic;
 
@@ -40,8 +40,6 @@ namespace UnityEngine.UI
             return value;
         }
 
-        private static bool HasElements(RectTransform rect) => rect != null && Elements(rect).Count > 0;
-
         public static float GetMinSize(RectTransform rect, int axis) => axis == 0 ? GetMinWidth(rect) : GetMinHeight(rect);
         public static float GetPreferredSize(RectTransform rect, int axis) => axis == 0 ? GetPreferredWidth(rect) : GetPreferredHeight(rect);
         public static float GetFlexibleSize(RectTransform rect, int axis) => axis == 0 ? GetFlexibleWidth(rect) : GetFlexibleHeight(rect);
@@ -53,13 +51,11 @@ namespace UnityEngine.UI
 
         public static float GetPreferredWidth(RectTransform rect)
         {
-            if (!HasElements(rect)) return rect != null ? rect.rect.width : 0;
             return Mathf.Max(GetMinWidth(rect), GetLayoutProperty(rect, e => e.preferredWidth, 0));
         }
 
         public static float GetPreferredHeight(RectTransform rect)
         {
-            if (!HasElements(rect)) return rect != null ? rect.rect.height : 0;
             return Mathf.Max(GetMinHeight(rect), GetLayoutProperty(rect, e => e.preferredHeight, 0));
         }
     }
