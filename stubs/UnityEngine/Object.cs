@@ -249,7 +249,7 @@ namespace UnityEngine
                     {
                         if (t == typeof(string)) v = "";
                         else if (t.IsArray) v = Array.CreateInstance(t.GetElementType(), 0);
-                        else if (t.IsClass && !t.IsAbstract && t != typeof(string) && !typeof(Delegate).IsAssignableFrom(t)
+                        else if (t.IsClass && !t.IsAbstract && !typeof(Delegate).IsAssignableFrom(t)
                             && (typeof(Events.UnityEventBase).IsAssignableFrom(t) || !IsEngineType(t) && (t.IsSerializable || typeof(IList).IsAssignableFrom(t)))
                             && t.GetConstructor(Type.EmptyTypes) != null) v = Activator.CreateInstance(t);
                         else continue;
