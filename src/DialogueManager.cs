@@ -320,11 +320,22 @@ public class DialogueManager : MonoBehaviour
             yield break;
         }
 
-        CommandManager commandManager = GameManager.Instance.commandManager;
-        TransitionScreenManager screen = GameManager.Instance.transitionScreenManager;
         bool hide = command.hideDialogueBox && dialogueBox;
 
         if (hide) dialogueBox.SetActive(false);
+        yield return Perform(command);
+        if (hide && activeDialogue == this) dialogueBox.SetActive(true);
+    }
+
+    /// <summary>
+    /// Runs a command behind the screen closed with a fade when it asks for it, and waits for its
+    /// action when asked.
+    /// </summary>
+    private IEnumerator Perform(DialogueCommand command)
+    {
+        CommandManager commandManager = GameManager.Instance.commandManager;
+        TransitionScreenManager screen = GameManager.Instance.transitionScreenManager;
+
         if (command.fadeToBlack)
         {
             screen.CloseScreen(TransitionScreenManager.TransitionType.Fade, true);
@@ -339,7 +350,14 @@ public class DialogueManager : MonoBehaviour
             yield return null;
         }
         if (command.fadeToBlack) screen.OpenScreen(TransitionScreenManager.TransitionType.Fade, true);
-        if (hide && activeDialogue == this) dialogueBox.SetActive(true);
+    }
+
+    private IEnumerator PerformAll(DialogueCommand[] commands)
+    {
+        foreach (DialogueCommand command in commands)
+        {
+            yield return Perform(command);
+        }
     }
 
     /// <summary>
@@ -431,7 +449,8 @@ public class DialogueManager : MonoBehaviour
 
     /// <summary>
     /// Clears the UI and ends in exploration, or in tutorial for a tutorial dialogue, then runs the
-    /// end commands, so a command that changes the mode or the scene has the last word.
+    /// end commands in their order as immediate ones run (behind their fade, each waiting for its
+    /// action when asked), so a command that changes the mode or the scene has the last word.
     /// </summary>
     private void Finish()
     {
@@ -454,12 +473,8 @@ public class DialogueManager : MonoBehaviour
 
         GameManager.Instance.Mode = GameManager.Instance.InTutorial ? GameManager.GameMode.tutorial : GameManager.GameMode.exploration;
 
-        DialogueCommand[] commands = endCommands.ToArray();
+        StartCoroutine(PerformAll(endCommands.ToArray()));
         endCommands.Clear();
-        foreach (DialogueCommand command in commands)
-        {
-            GameManager.Instance.commandManager.Invoke(command);
-        }
     }
 
     #endregion

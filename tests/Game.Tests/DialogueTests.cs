@@ -250,7 +250,8 @@ public class DialogueTests
         Boot();
         Animator curtain = game.transitionScreenManager.animator = game.transitionScreenManager.gameObject.AddComponent<Animator>();
         float closureWhenRun = -1;
-        game.commandManager.commands["Shake"].AddListener(p => closureWhenRun = curtain.GetFloat("Closure"));
+        int typeWhenRun = -1;
+        game.commandManager.commands["Shake"].AddListener(p => (closureWhenRun, typeWhenRun) = (curtain.GetFloat("Closure"), curtain.GetInteger("TransitionType")));
         DialogueCommand command = Command("soft");
         command.fadeToBlack = true;
 
@@ -261,6 +262,16 @@ public class DialogueTests
         Assert.True(EngineHost.RunUntil(() => !DialogueManager.InDialogue, 120));
         Assert.Equal(new[] { "soft" }, commands);
         Assert.Equal(1, closureWhenRun);
+        Assert.True(EngineHost.RunUntil(() => curtain.GetFloat("Closure") == 0, 120));
+
+        // An end command runs behind the same fade once the dialogue is over.
+        DialogueCommand last = Command("last", DialogueCommand.Type.EndDialogueAction);
+        last.fadeToBlack = true;
+        curtain.SetInteger("TransitionType", (int)TransitionScreenManager.TransitionType.Slide);
+        dm.StartDialogue(Tree("Leave", Node("Start", last)), "Start");
+        Assert.True(EngineHost.RunUntil(() => commands.Count == 2, 120));
+        Assert.False(DialogueManager.InDialogue);
+        Assert.Equal((1f, (int)TransitionScreenManager.TransitionType.Fade), (closureWhenRun, typeWhenRun));
         Assert.True(EngineHost.RunUntil(() => curtain.GetFloat("Closure") == 0, 120));
         Assert.Empty(EngineHost.Errors);
     }
