@@ -131,7 +131,7 @@ public class CardsAppManager : SaveSystem.SavableMonobehaviour
 
     }
     /// <summary>
-    /// Returns null for an unknown name, and CharacterChoices adds that null to its list.
+    /// Returns null for an unknown name, which the lists leave out.
     /// </summary>
     public CharacterDisplayInfo CharacterChoice(string name)
     {
@@ -163,7 +163,8 @@ public class CardsAppManager : SaveSystem.SavableMonobehaviour
         List<CharacterDisplayInfo> infos = new List<CharacterDisplayInfo>();
         foreach(string name in names)
         {
-            infos.Add(CharacterChoice(name)); 
+            CharacterDisplayInfo info = CharacterChoice(name);
+            if (info != null) infos.Add(info);
         }
         return infos;
     }
@@ -176,7 +177,7 @@ public class CardsAppManager : SaveSystem.SavableMonobehaviour
     }
     public void AddCharacter(string name)
     {
-        characterListDisplayer.AddPicture(CharacterChoice(name));
+        AddCharacters(new List<string> { name });
     }
 
     public void AddCharacters(List<string> names)

@@ -207,9 +207,7 @@ public class LineLayoutGroup : LayoutGroup
             Vector2 widgetPosition = linesInfo[childInfo.lineIndex].topLeftCorner;
             widgetPosition.x += childInfo.leftPosition;
             widgetPosition.x += child.rect.size.x * child.pivot.x;
-            // Subtracts pivot.y instead of 1 - pivot.y, so the child sits top-aligned only when
-            // its pivot is at the middle.
-            widgetPosition.y -= child.rect.size.y * child.pivot.y;
+            widgetPosition.y -= child.rect.size.y * (1 - child.pivot.y);
             child.anchoredPosition = widgetPosition;
         }
     }

@@ -124,7 +124,6 @@ public class StateButton : Selectable,
     public override void OnPointerEnter(PointerEventData eventData)
     {
         Select();
-        OnSelect(eventData);
     }
 
     public void OnSubmit(BaseEventData eventData)

@@ -150,6 +150,14 @@ public class CardsAndSpookypediaTests
 		Assert.Equal(new[] { false, true }, slots.Take(2).Select(s => s.smallCardsContainer.activeSelf));
 		Assert.Same(Card(P.curiosity).icon, slots[1].smallCard1.sprite);
 
+		// An unknown name is left out and the known names around it are listed.
+		app.SetCharacterList(new List<string> { "Ann", "Nobody", "Bob" });
+		Assert.Equal(new[] { true, true, false }, slots.Select(s => s.gameObject.activeSelf));
+		app.AddCharacter("Nobody");
+		app.AddCharacter("Dan");
+		Assert.Equal(new[] { ann.picture, bob.picture, chars.characterList.GetItem("Dan").picture }, slots.Select(s => s.targetImage.sprite));
+		app.InitializeCharacterList();
+
 		Click(slots[1]);
 		Assert.Equal(M.cardResult, app.Mode);
 		Assert.True(app.cardsResult.activeSelf && !app.characterSelection.activeSelf);

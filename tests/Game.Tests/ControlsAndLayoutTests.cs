@@ -125,14 +125,18 @@ public class ControlsAndLayoutTests
     {
         var canvas = Canvas();
         var states = new List<int>();
+        int highlights = 0;
         var sb = Ui<StateButton>(canvas, 500, 500, setup: s =>
         {
             s.stateCount = 3;
             s.intStateTransition = StateButton.IntStateTransition.Animation;
             s.gameObject.AddComponent<Animator>();
             s.onClick.AddListener(b => states.Add(b.State));
+            s.onHighlight.AddListener(b => highlights++);
         });
         EngineHost.RunFrame();
+        Es.MovePointer(new Vector2(500, 500));
+        Assert.Equal(1, highlights);
         Es.Click(new Vector2(500, 500));
         Es.Submit();
         sb.OnPointerClick(new PointerEventData(Es));
@@ -246,6 +250,17 @@ public class ControlsAndLayoutTests
         LayoutRebuilder.ForceRebuildLayoutImmediate(panel);
         Near(150, kids[0].anchoredPosition.x);
         Near(260, kids[3].anchoredPosition.x);
+
+        // Children pivoted at their top-left corner sit with their tops on the line tops.
+        var pivoted = Rt(Canvas(), 960, 540, 300, 0);
+        var sizes = new[] { new Vector2(100, 40), new Vector2(120, 50), new Vector2(90, 30), new Vector2(60, 40) };
+        var corners = sizes.Select(s => Rt(pivoted, 0, 0, s.x, s.y)).ToArray();
+        foreach (var k in corners) k.pivot = new Vector2(0, 1);
+        var topLeft = pivoted.gameObject.AddComponent<LineLayoutGroup>();
+        (topLeft.padding, topLeft.horizontalSpacing, topLeft.verticalSpacing) = (new RectOffset(10, 10, 5, 5), 10, 8);
+        LayoutRebuilder.ForceRebuildLayoutImmediate(pivoted);
+        Assert.Equal(new[] { new Vector2(10, -5), new Vector2(120, -5), new Vector2(10, -63), new Vector2(110, -63) },
+            corners.Select(k => k.anchoredPosition));
     }
 
     [Fact]
