@@ -156,7 +156,6 @@ public class CardsAndSpookypediaTests
 		app.AddCharacter("Nobody");
 		app.AddCharacter("Dan");
 		Assert.Equal(new[] { ann.picture, bob.picture, chars.characterList.GetItem("Dan").picture }, slots.Select(s => s.targetImage.sprite));
-		app.InitializeCharacterList();
 
 		Click(slots[1]);
 		Assert.Equal(M.cardResult, app.Mode);
