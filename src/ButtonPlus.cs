@@ -75,6 +75,7 @@ public class ButtonPlus : UnityEngine.UI.Button, IPointerEnterHandler, ICanIgnor
 
         DoStateTransition(SelectionState.Highlighted, true);
 
+        if (!ignoreSelection)
         {
         
             onHighlight.Invoke();

@@ -147,9 +147,8 @@ public class ColumnLayoutGroup : LayoutGroup
                 columnsLeftEnd = padding.left;
                 break;
             case Alignment.Center:
-                // Adding left and subtracting right padding shifts the centred block by their
-                // difference.
-                columnsLeftEnd = padding.left - padding.right;
+                // Adding left and subtracting right padding, halved, centres the block between them.
+                columnsLeftEnd = (padding.left - padding.right) / 2f;
                 columnsLeftEnd += (rectTransform.rect.width - columnsWidth) / 2;
                 break;
             case Alignment.Right:

@@ -64,10 +64,13 @@ public static class CustomGizmos
 
     /// <summary>
     /// Four side lines start at plus and minus right and forward of the base and run along the
-    /// orientation's up for height. Caps are optional discs at both ends.
+    /// orientation's up for height. Caps are optional discs at both ends. A left-out orientation
+    /// stands upright.
     /// </summary>
     public static void DrawCylinder(Vector3 startPosition, float height, float radius, Quaternion orientation = default, bool displayCap = true)
     {
+        if (orientation.Equals(default(Quaternion)))
+            orientation = Quaternion.identity;
         Vector3 heightDirection = orientation * Vector3.up;
         Vector3 right = orientation * Vector3.right;
         Vector3 forward = orientation * Vector3.forward;

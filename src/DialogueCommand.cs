@@ -24,9 +24,6 @@ public class DialogueCommand : DialogueElement
     
     #region ICopyable
 
-    /// <summary>
-    /// type and fadeToBlack are not copied, so a copy takes their default values.
-    /// </summary>
     public override DialogueElement Copy
     {
         get
@@ -34,10 +31,12 @@ public class DialogueCommand : DialogueElement
             var copy = CreateInstance<DialogueCommand>();
 
             copy.name = this.name;
+            copy.type = this.type;
             copy.commandeName = this.commandeName;
             copy.parametre = this.parametre;
             copy.waitForActionToEnd = this.waitForActionToEnd;
             copy.hideDialogueBox = this.hideDialogueBox;
+            copy.fadeToBlack = this.fadeToBlack;
 
             return copy;
         } 

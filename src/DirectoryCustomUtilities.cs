@@ -4,14 +4,15 @@ using UnityEngine;
 public static class DirectoryCustomUtilities
 {
     /// <summary>
-    /// Project root, taken from the Assets folder path without "/Assets". Example: "C:/Game/Assets"
-    /// gives "C:/Game".
+    /// Project root, taken from the Assets folder path without its trailing "/Assets". Example:
+    /// "C:/Game/Assets" gives "C:/Game".
     /// </summary>
     public static string ParentPath
     { 
         get
         {
-            return Application.dataPath.Replace("/Assets", "");
+            string dataPath = Application.dataPath;
+            return dataPath.EndsWith("/Assets") ? dataPath.Remove(dataPath.Length - "/Assets".Length) : dataPath;
         }
     }
 

@@ -511,16 +511,17 @@ public static class ExtensionMethods
         return UnionArray(collection, new[] { itemToAdd });
     }
 
-    public static void Add<T>(this T[] array, T itemToAdd)
+    /// <summary>
+    /// An array cannot grow in place, so the merged array is returned for the caller to keep.
+    /// </summary>
+    public static T[] Add<T>(this T[] array, T itemToAdd)
     {
-        // Reassigning the parameter array does not change the caller's variable, because the array
-        // reference is passed by value.
-        array = UnionArray(collection: array, itemToAdd);
+        return UnionArray(collection: array, itemToAdd);
     }
 
-    public static void Add<T>(this T[] array, IEnumerable<T> collectionToAdd)
+    public static T[] Add<T>(this T[] array, IEnumerable<T> collectionToAdd)
     {
-        array = UnionArray(array, collectionToAdd);
+        return UnionArray(array, collectionToAdd);
     }
     #endregion
 
@@ -1306,9 +1307,10 @@ public static class ExtensionMethods
         Vector3[] corners = new Vector3[4];
         rectTransform.GetWorldCorners(corners);
 
-        // This rotates the rect's left edge (corner 0 to corner 1) onto world up, so the rect's
-        // height runs along local y before clamping.
-        Quaternion quaternion = Quaternion.FromToRotation((corners[1] - corners[0]).normalized, Vector3.up);
+        // This rotates the rect's left edge (corner 0 to corner 1) onto world up and its bottom edge
+        // (corner 0 to corner 3) onto world right, so height runs along y and width along x before
+        // clamping.
+        Quaternion quaternion = Quaternion.Inverse(Quaternion.LookRotation(Vector3.Cross(corners[3] - corners[0], corners[1] - corners[0]), corners[1] - corners[0]));
 
         // The point is moved so corner 0 is the origin. The clamps then run from 0 to the edge
         // lengths.
@@ -1467,8 +1469,7 @@ public static class ExtensionMethods
 
     public static Mesh Copy(this Mesh mesh)
     {
-        // uv2 is not copied, unlike the other UV channels. The triangles cover all submeshes
-        // merged into one.
+        // The triangles cover all submeshes merged into one.
         return new Mesh
         {
             vertices = mesh.vertices,
@@ -1478,6 +1479,7 @@ public static class ExtensionMethods
             tangents = mesh.tangents,
             triangles = mesh.triangles,
             uv = mesh.uv,
+            uv2 = mesh.uv2,
             uv3 = mesh.uv3,
             uv4 = mesh.uv4,
             uv5 = mesh.uv5,

@@ -119,8 +119,10 @@ public class FilterEvent : MonoBehaviour
 
     void OnEnable()
     {
-        // Listens only while enabled, so disabled objects do not toggle their colliders.
+        // Listens only while enabled, so disabled objects do not toggle their colliders; the
+        // filter may have changed meanwhile, so the colliders follow it again here.
         GameManager.Instance.filterManager.OnFilterChange.AddListener(ManageCollider);
+        ManageCollider(GameManager.Instance.filterManager.Filter);
     }
 
     void OnDisable()

@@ -18,8 +18,8 @@ public class FilterManager : SaveSystem.SavableMonobehaviour
     public FilterPosition filtersContainer;
 
     /// <summary>
-    /// With a GameManager present the truth lives in the game mode, so the local flag is only used
-    /// when no GameManager exists.
+    /// With a GameManager present the truth lives in the game mode, so the local flag, the last
+    /// value asked for, is only read here when no GameManager exists.
     /// </summary>
     public bool UseFilter 
     {
@@ -46,21 +46,21 @@ public class FilterManager : SaveSystem.SavableMonobehaviour
     /// <summary>
     /// Camera and lens container switch at once, but the mode change waits a short while past the
     /// end of the frame before it is applied; turning off then leaves only the lens's own mode, so
-    /// a mode set meanwhile (a dialogue) stays.
+    /// a mode set meanwhile (a dialogue) stays. A later call that switches the lens back in the
+    /// meantime takes over, and the waiting one leaves mode and cursor alone.
     /// </summary>
     async void SetUseFilter(bool value)
     {
         filterCamera.gameObject.SetActive(value);
         filtersContainer.gameObject.SetActive(value);
-        if (GameManager.Instance == null)
-        {
-            useFilter = value;
-        }
-        else if (UseFilter != value)
+        useFilter = value;
+        if (GameManager.Instance != null && UseFilter != value)
         {
             await UniTask.Yield(PlayerLoopTiming.LastPostLateUpdate);
             await UniTask.WaitForSeconds(.1f);
             await UniTask.Yield(PlayerLoopTiming.LastPostLateUpdate);
+            if (useFilter != value)
+                return;
             if (value)
                 GameManager.Instance.Mode = GameManager.GameMode.filter;
             else if (GameManager.Instance.Mode == GameManager.GameMode.filter)

@@ -50,7 +50,7 @@ public class FilterPosition : FollowCursor
 
     public void MoveFilter(InputAction.CallbackContext context)
     {
-        if (GameManager.Instance.filterManager.filterMovementGameModes.HasFlag(GameManager.Instance.ModeMask))
+        if (GameManager.Instance && GameManager.Instance.filterManager.filterMovementGameModes.HasFlag(GameManager.Instance.ModeMask))
             inputMovement = context.ReadValue<Vector2>();
         else
             inputMovement = Vector2.zero;
@@ -88,7 +88,7 @@ public class FilterPosition : FollowCursor
     /// </summary>
     public override void LateUpdate()
     {
-        if (GameManager.Instance.filterManager.filterMovementGameModes.HasFlag(GameManager.Instance.ModeMask))
+        if (GameManager.Instance && GameManager.Instance.filterManager.filterMovementGameModes.HasFlag(GameManager.Instance.ModeMask))
         {
             if (GameManager.Instance && GameManager.Instance.InputType == GameManager.InputTypeEnum.mouseKeyboard)
             {
@@ -127,14 +127,13 @@ public class FilterPosition : FollowCursor
                 {
                     var closestPoint = colliders[i].ClosestPoint(transform.position);
                     var dist = Vector2.Distance(transform.position, closestPoint);
-                    // The nearest collider sets the minimum even without a matching event, so a
-                    // nearer non-matching collider can hide a farther matching one.
-                    if (dist < min)
+                    // Only a collider with a matching event sets the minimum, so a nearer
+                    // non-matching collider does not hide a farther matching one.
+                    var filterEvent = colliders[i].GetComponent<FilterEvent>();
+                    if (dist < min && filterEvent && filterEvent.FilterTypeIsMatch)
                     {
                         min = dist;
-                        var filterEvent = colliders[i].GetComponent<FilterEvent>();
-                        if (filterEvent && filterEvent.FilterTypeIsMatch)
-                            closest = filterEvent;
+                        closest = filterEvent;
                     }
                 }
                 closest?.OnClick();

@@ -42,14 +42,16 @@ public class FollowCursor : MonoBehaviour
             canvas.GetWorldCorners(corners);
         }
 
-        // Margins are divided by screen size before being applied in world units.
+        // Margins are in screen pixels: divided by screen size, then scaled to the canvas's world
+        // size.
+        Vector2 canvasSize = corners[2] - corners[0];
         position.x = Mathf.Clamp(position.x,
-            corners[0].x + horizontalMargin / Screen.width,
-            corners[2].x - horizontalMargin / Screen.width);
+            corners[0].x + horizontalMargin / Screen.width * canvasSize.x,
+            corners[2].x - horizontalMargin / Screen.width * canvasSize.x);
 
         position.y = Mathf.Clamp(position.y,
-            corners[0].y + verticalMargin / Screen.height,
-            corners[2].y - verticalMargin / Screen.height);
+            corners[0].y + verticalMargin / Screen.height * canvasSize.y,
+            corners[2].y - verticalMargin / Screen.height * canvasSize.y);
 
         return position;
     }

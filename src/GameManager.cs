@@ -200,6 +200,8 @@ public class GameManager : MonoBehaviour
                 if (gameMode != value)
                 {
                     gameMode = value;
+                    // Recorded so the next Update does not fire the event again for this change.
+                    lastMode = value;
                     GameModeChangeEvent?.Invoke();
                 }
             }
@@ -477,12 +479,16 @@ public class GameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// async void: a caller cannot await this, and exceptions from Load are not handed back.
+    /// async void: a caller cannot await this, and exceptions from Load are not handed back. While
+    /// a load runs, the save keeps the scene and gate of that load.
     /// </summary>
     public async void MoveToScene(string sceneName, string gateName = "")
     {
-        save.scene = sceneName;
-        save.gate = gateName;
+        if (!IsLoading)
+        {
+            save.scene = sceneName;
+            save.gate = gateName;
+        }
         await Load();
     }
 
@@ -494,14 +500,17 @@ public class GameManager : MonoBehaviour
     {
         string[] strings = parameters.Split(',');
 
-        save.scene = strings[0];
-        if (strings.Length > 1)
+        if (!IsLoading)
         {
-            save.gate = strings[1];
-        }
-        else
-        {
-            save.gate = "";
+            save.scene = strings[0];
+            if (strings.Length > 1)
+            {
+                save.gate = strings[1];
+            }
+            else
+            {
+                save.gate = "";
+            }
         }
 
         return Load();
@@ -512,8 +521,10 @@ public class GameManager : MonoBehaviour
     }
     public async Task Load(Save save, Task awaitTask = null)
     {
-        // A copy is stored so the loaded state does not share its instance with the caller's save.
-        this.save = new Save(save);
+        // A copy is stored so the loaded state does not share its instance with the caller's save;
+        // while a load runs, its save is kept.
+        if (!IsLoading)
+            this.save = new Save(save);
         await Load(awaitTask);
     }
     /// <summary>

@@ -94,9 +94,8 @@ public class LineLayoutGroup : LayoutGroup
             childInfo.leftPosition = lineWidth;
 
             // Update line
-            LastLine.size.y = Mathf.Max(LastLine.size.y, child.rect.size.y);
             // Records the line width before this child is added, less the spacing after the last
-            // child; a child that overflows still changes this line's height before it is moved.
+            // child.
             LastLine.size.x = lineWidth - horizontalSpacing;
 
             lineWidth += child.rect.size.x;
@@ -114,6 +113,9 @@ public class LineLayoutGroup : LayoutGroup
                 linesInfo.Add(newLineInfo);
                 lineWidth += child.rect.size.x;
             }
+
+            // Only the line that the child ends on takes its height.
+            LastLine.size.y = Mathf.Max(LastLine.size.y, child.rect.size.y);
 
             childInfo.lineIndex = lastLineIndex;
 

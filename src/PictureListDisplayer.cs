@@ -107,8 +107,9 @@ public class PictureListDisplayerBase<T0, T1> : MonoBehaviour where T0 : ButtonP
             {
                 pictureContainers[i].Name = pictureContainers[i + 1].Name;
                 pictureContainers[i].container.targetImage.sprite =
-                    pictureContainers[i + 1].container.image.sprite;
+                    pictureContainers[i + 1].container.targetImage.sprite;
                 pictureContainers[i].container.onClick = pictureContainers[i + 1].container.onClick;
+                pictureContainers[i].container.onHighlight = pictureContainers[i + 1].container.onHighlight;
             }
 
             pictureContainers[size - 1].container.gameObject.SetActive(false);

@@ -277,8 +277,8 @@ public class PicturesManager : SavableMonobehaviour
     }
 
     /// <summary>
-    /// Shifts the contents of every later folder down one slot to keep folders[i] aligned with
-    /// foldersNames[i]. The slot at the new count is then emptied.
+    /// Shifts the labels and contents of every later folder down one slot to keep folders[i]
+    /// aligned with foldersNames[i]. The slot at the new count is then emptied.
     /// </summary>
     public void DeleteFolder(string name)
     {
@@ -288,6 +288,7 @@ public class PicturesManager : SavableMonobehaviour
 
             for(int i = index; i < folders.Length - 1; i++)
             {
+                folders[i].Label = folders[i + 1].Label;
                 folders[i].CreateList(folders[i + 1].PicturesInfo());
             }
 

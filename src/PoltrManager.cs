@@ -366,13 +366,13 @@ public class PoltrManager : SavableMonobehaviour
     }
 
     /// <summary>
-    /// Throws if no button qualifies, since FirstSelectedButton returns null.
+    /// Selects nothing if no button qualifies, since FirstSelectedButton returns null.
     /// </summary>
     public void SetFirstSelected()
     {
         if (canvasGraphicRaycaster.enabled)
         {
-            FirstSelectedButton.Select();
+            FirstSelectedButton?.Select();
         }
     }
 

@@ -52,10 +52,15 @@ public class ScreenShotManager : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Makes the folder when it is missing, and releases the texture once written.
+    /// </summary>
     private void SaveTexture(Texture2D texture, string path)
     {
         byte[] bytes = texture.EncodeToPNG();
+        Directory.CreateDirectory(Path.GetDirectoryName(path));
         File.WriteAllBytes(path, bytes);
+        Destroy(texture);
     }
 
     /// <summary>
@@ -87,6 +92,7 @@ public class ScreenShotManager : MonoBehaviour
         texture.ReadPixels(rect, 0, 0);
         texture.Apply();
         Color[] pix = texture.GetPixels(0, 0, cutWidth, cutHeigth);
+        Destroy(texture);
         texture = new Texture2D(cutWidth, cutHeigth, TextureFormat.ARGB32, false);
         texture.SetPixels(pix);
         action?.Invoke(texture);
@@ -107,13 +113,13 @@ public class ScreenShotManager : MonoBehaviour
     }
 
     /// <summary>
-    /// A factor of 2 on a 1920×1080 screen requests a 3840×2160 texture, but ReadPixels copies only
-    /// what the screen holds.
+    /// The engine renders the screen at the factor times its size, so a factor of 2 on a 1920×1080
+    /// screen gives a 3840×2160 image. The factor is rounded to a whole number of at least 1.
     /// </summary>
     public void SaveScreenshotSize(string name = "Screenshot", float sizeFactor = 2)
     {
         UnityAction<Texture2D> textureAction = (screenshotTexture) => SaveTexture(screenshotTexture, ValidPath(name, "png"));
-        UnityAction action = () => TakeScreenshot((int)(Screen.width * sizeFactor), (int)(Screen.height * sizeFactor), textureAction);
+        UnityAction action = () => textureAction(ScreenCapture.CaptureScreenshotAsTexture(Mathf.Max(1, Mathf.RoundToInt(sizeFactor))));
         StartAtEndOfFrame(action);
     }
 

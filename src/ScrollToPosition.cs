@@ -107,7 +107,8 @@ public class ScrollToPosition
             previousArrow.SetActive(!allOptionsFitInRange);
         if (nextArrow)
             nextArrow.SetActive(!allOptionsFitInRange);
-        SetScroll(0);
+        targetScrollTime = 0;
+        ScrollTime = 0;
     }
 
     /// <summary>
@@ -355,9 +356,10 @@ public class ScrollToPosition
 
         ColorIndicators();
 
-        // Unlike Initialize, these arrows are not null-checked here, so both must be assigned.
-        previousArrow.SetActive(time > 0);
-        nextArrow.SetActive(time < MaxScrollTime);
+        if (previousArrow)
+            previousArrow.SetActive(time > 0);
+        if (nextArrow)
+            nextArrow.SetActive(time < MaxScrollTime);
     }
 
     /// <summary>
@@ -367,7 +369,7 @@ public class ScrollToPosition
     public void InitializePositionsEditMode()
     {
         Awake();
-        SetScroll(0);
+        Initialize();
 
         foreach (OptionContainer element in activeOptionContainers)
         {

@@ -76,42 +76,44 @@ namespace SaveSystem
 
         #region Get Save Into Variable
         /// <summary>
-        /// The value parameter is a copy passed by value, so an assignment here can't reach the
-        /// caller's variable; also, every overload in this region checks for VariableType.Bool.
+        /// Each overload loads only a stored value of its own type into the caller's variable. A
+        /// string can't be passed by reference this way, so its overload returns the loaded text, or
+        /// the given one when none is stored.
         /// </summary>
-        public static void LoadFromSaveValue(this float value, string variableName)
+        public static void LoadFromSaveValue(this ref float value, string variableName)
         {
-            if (GameManager.HasVariable(variableName, out SaveValue saveValue) && saveValue.type == VariableType.Bool)
+            if (GameManager.HasVariable(variableName, out SaveValue saveValue) && saveValue.type == VariableType.Number)
                 value = saveValue.asFloat;
         }
-        public static void LoadFromSaveValue(this int value, string variableName)
+        public static void LoadFromSaveValue(this ref int value, string variableName)
         {
-            if (GameManager.HasVariable(variableName, out SaveValue saveValue) && saveValue.type == VariableType.Bool)
+            if (GameManager.HasVariable(variableName, out SaveValue saveValue) && saveValue.type == VariableType.Number)
                 value = (int)saveValue.asFloat;
         }
-        public static void LoadFromSaveValue(this bool value, string variableName)
+        public static void LoadFromSaveValue(this ref bool value, string variableName)
         {
             if (GameManager.HasVariable(variableName, out SaveValue saveValue) && saveValue.type == VariableType.Bool)
                 value = saveValue.asBool;
         }
-        public static void LoadFromSaveValue(this string value, string variableName)
+        public static string LoadFromSaveValue(this string value, string variableName)
         {
-            if (GameManager.HasVariable(variableName, out SaveValue saveValue) && saveValue.type == VariableType.Bool)
+            if (GameManager.HasVariable(variableName, out SaveValue saveValue) && saveValue.type == VariableType.String)
                 value = saveValue.asString;
+            return value;
         }
-        public static void LoadFromSaveValue(this Vector2 value, string variableName)
+        public static void LoadFromSaveValue(this ref Vector2 value, string variableName)
         {
-            if (GameManager.HasVariable(variableName, out SaveValue saveValue) && saveValue.type == VariableType.Bool)
+            if (GameManager.HasVariable(variableName, out SaveValue saveValue) && saveValue.type == VariableType.Vector)
                 value = saveValue.asVector;
         }
-        public static void LoadFromSaveValue(this Vector3 value, string variableName)
+        public static void LoadFromSaveValue(this ref Vector3 value, string variableName)
         {
-            if (GameManager.HasVariable(variableName, out SaveValue saveValue) && saveValue.type == VariableType.Bool)
+            if (GameManager.HasVariable(variableName, out SaveValue saveValue) && saveValue.type == VariableType.Vector)
                 value = saveValue.asVector;
         }
-        public static void LoadFromSaveValue(this Vector4 value, string variableName)
+        public static void LoadFromSaveValue(this ref Vector4 value, string variableName)
         {
-            if (GameManager.HasVariable(variableName, out SaveValue saveValue) && saveValue.type == VariableType.Bool)
+            if (GameManager.HasVariable(variableName, out SaveValue saveValue) && saveValue.type == VariableType.Vector)
                 value = saveValue.asVector;
         }
         #endregion

@@ -59,10 +59,13 @@ namespace UnityEngine
         }
 
         // Copies a screen block to (destX, destY). The stand-in renders nothing, so the screen is opaque
-        // black; the part of source outside the screen or the texture is left untouched.
+        // black; a source past the screen logs an error, as the engine does, and the part of source
+        // outside the screen or the texture is left untouched.
         public void ReadPixels(Rect source, int destX, int destY)
         {
             int sx = (int)source.x, sy = (int)source.y;
+            if (sx < 0 || sy < 0 || sx + (int)source.width > Screen.width || sy + (int)source.height > Screen.height)
+                Debug.LogError("Texture2D.ReadPixels: trying to read pixels out of the screen's bounds");
             for (int j = 0; j < (int)source.height; j++)
             {
                 for (int i = 0; i < (int)source.width; i++)

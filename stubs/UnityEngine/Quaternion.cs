@@ -62,6 +62,34 @@ namespace UnityEngine
             return new Quaternion(c.x, c.y, c.z, 1 + d).normalized;
         }
 
+        // Turns z onto forward and y as near to upwards as forward allows.
+        public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
+        {
+            Vector3 f = forward.normalized;
+            if (f.sqrMagnitude == 0)
+                return identity;
+            Vector3 r = Vector3.Cross(upwards, f).normalized;
+            Vector3 u = Vector3.Cross(f, r);
+            float trace = r.x + u.y + f.z;
+            if (trace > 0)
+            {
+                float s = 0.5f / (float)Math.Sqrt(trace + 1);
+                return new Quaternion((u.z - f.y) * s, (f.x - r.z) * s, (r.y - u.x) * s, 0.25f / s);
+            }
+            if (r.x > u.y && r.x > f.z)
+            {
+                float s = 2 * (float)Math.Sqrt(1 + r.x - u.y - f.z);
+                return new Quaternion(0.25f * s, (u.x + r.y) / s, (f.x + r.z) / s, (u.z - f.y) / s);
+            }
+            if (u.y > f.z)
+            {
+                float s = 2 * (float)Math.Sqrt(1 + u.y - r.x - f.z);
+                return new Quaternion((u.x + r.y) / s, 0.25f * s, (f.y + u.z) / s, (f.x - r.z) / s);
+            }
+            float t = 2 * (float)Math.Sqrt(1 + f.z - r.x - u.y);
+            return new Quaternion((f.x + r.z) / t, (f.y + u.z) / t, 0.25f * t, (r.y - u.x) / t);
+        }
+
         public static Quaternion Inverse(Quaternion q)
         {
             float n = Dot(q, q);

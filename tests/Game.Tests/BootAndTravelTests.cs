@@ -124,6 +124,7 @@ public class BootAndTravelTests
         TransitionScreenManager screen = game.transitionScreenManager;
 
         game.MoveToScene("Town", "Gate");
+        game.MoveToScene("Town,East");
         int frames = 0;
         for (; screen.Open; frames++)
         {

@@ -253,7 +253,8 @@ public class ControlsAndLayoutTests
 
         // Children pivoted at their top-left corner sit with their tops on the line tops.
         var pivoted = Rt(Canvas(), 960, 540, 300, 0);
-        var sizes = new[] { new Vector2(100, 40), new Vector2(120, 50), new Vector2(90, 30), new Vector2(60, 40) };
+        // The third child, taller than the first line, wraps and leaves that line's height alone.
+        var sizes = new[] { new Vector2(100, 40), new Vector2(120, 50), new Vector2(90, 70), new Vector2(60, 40) };
         var corners = sizes.Select(s => Rt(pivoted, 0, 0, s.x, s.y)).ToArray();
         foreach (var k in corners) k.pivot = new Vector2(0, 1);
         var topLeft = pivoted.gameObject.AddComponent<LineLayoutGroup>();
@@ -323,6 +324,14 @@ public class ControlsAndLayoutTests
             s.previousArrow = prev.gameObject;
             s.optionContainers = Enumerable.Range(0, 6).Select(i => new ScrollToPosition.OptionContainer
             { button = buttons[i] = Ui<ButtonPlus>(s.transform, 0, 0), indicator = Ui<Image>(canvas, 0, 0, 1, 1) }).ToArray();
+            // In the editor, before OnEnable has run.
+            foreach (var b in buttons)
+            {
+                var pointer = b.gameObject.AddComponent<UIPointerToTarget_Simple>();
+                (pointer.pointerZone, pointer.pointer, pointer.target) = ((RectTransform)b.transform, Rt(b.transform, 0, 0, 1, 1), canvas);
+            }
+            s.InitializePositionsEditMode();
+            Near(665, buttons[0].transform.position.y);
         });
         // Keyframes 1..3 are the visible slots, at y 665, 540 and 415.
         Near(665, buttons[0].transform.position.y);
@@ -361,9 +370,12 @@ public class ControlsAndLayoutTests
         Near(415, buttons[5].transform.position.y);
 
         foreach (var b in buttons.Skip(2)) b.gameObject.SetActive(false);
+        (scroll.previousArrow, scroll.nextArrow) = (null, null);
         scroll.gameObject.SetActive(false);
         scroll.gameObject.SetActive(true);
         Near(602.5f, buttons[0].transform.position.y);
+        Assert.Equal(0f, scroll.ScrollTime);
+        Assert.Empty(EngineHost.Errors);
     }
 
     [Fact]

@@ -61,6 +61,7 @@ public class HelperTests
         Assert.Equal(new[] { 1, 2, 3 }, source);
         Assert.Equal(new[] { 1, 2, 3, 4, 5 }, ExtensionMethods.UnionArray(source, new List<int> { 4, 5 }));
         Assert.Equal(new[] { 1, 2, 3, 7 }, ExtensionMethods.UnionArray(source, 7));
+        Assert.Equal(new[] { 1, 2, 3, 7, 4, 5 }, source.Add(7).Add(new List<int> { 4, 5 }));
         Assert.Equal(new List<string> { "1", "2", "3" }, source.ExtractListFromCollection(i => i.ToString()));
 
         Assert.True(source.Contains(3, out int index));
@@ -103,6 +104,10 @@ public class HelperTests
         Near(new Vector3(9, 20, 0), rt.NearestPoint(new Vector3(9, 20, -3)));
         parent.transform.rotation = Quaternion.Euler(0, 0, 90);
         Near(new Vector3(9, 18, 0), rt.NearestPoint(new Vector3(0, 0, 0)));
+        // Turned round the vertical axis, the rect's width runs along world z.
+        parent.transform.rotation = Quaternion.Euler(0, 90, 0);
+        Near(new Vector3(10, 21, -1), rt.NearestPoint(new Vector3(15, 30, -1)));
+        Near(new Vector3(10, 19, 2), rt.NearestPoint(new Vector3(4, 0, 5)));
 
         var rect = new Rect(0, 0, 4, 2);
         Assert.Equal(new Vector2(4, 1), rect.NearestPoint(new Vector2(7, 1)));
@@ -153,11 +158,13 @@ public class HelperTests
             vertices = new[] { Vector3.zero, Vector3.up, Vector3.right },
             triangles = new[] { 0, 1, 2 },
             uv = new[] { Vector2.zero, Vector2.up, Vector2.right },
+            uv2 = new[] { Vector2.one, Vector2.up, Vector2.right },
         };
         var copy = baseMesh.Copy();
         Assert.Equal(baseMesh.vertices, copy.vertices);
         Assert.Equal(baseMesh.triangles, copy.triangles);
         Assert.Equal(baseMesh.uv, copy.uv);
+        Assert.Equal(baseMesh.uv2, copy.uv2);
 
         var added = new Mesh
         {

@@ -112,6 +112,14 @@ public class LensAndSoundTests
         EngineHost.RunFrames(13);
         Assert.Equal(Exploration, game.Mode);
         Assert.True(Cursor.visible);
+
+        // Off again before the wait is over: the waiting on call gives way.
+        fm.UseFilter = true;
+        EngineHost.RunFrames(3);
+        fm.UseFilter = false;
+        EngineHost.RunFrames(13);
+        Assert.Equal(Exploration, game.Mode);
+        Assert.True(Cursor.visible);
     }
 
     [Fact]
@@ -209,8 +217,11 @@ public class LensAndSoundTests
         Assert.True(EngineHost.RunUntil(() => !DialogueManager.InDialogue, 60));
         Assert.Equal(Exploration, game.Mode);
 
+        // The player's collider, with no event, lies nearer the lens centre than the ghost.
+        game.characterControl.gameObject.AddComponent<BoxCollider2D>();
+        game.characterControl.transform.position = new Vector3(3.9f, 2, 0);
         fm.SetPast();
-        Input.mousePosition = new Vector3(1320, 780, 0);
+        Input.mousePosition = new Vector3(1428, 780, 0);
         EngineHost.RunFrames(15);
         lens.FilterEventCast(Ctx(1f));
         Assert.False(LensOn);
@@ -256,7 +267,7 @@ public class LensAndSoundTests
         EngineHost.RunFrames(10);
         Assert.InRange(lens.transform.position.x, 4.5f, 6.2f);
         EngineHost.RunFrames(100);
-        Assert.Equal(8f - 5f / 1920, lens.transform.position.x, 4);
+        Assert.Equal(8f - 5f / 1920 * 16, lens.transform.position.x, 4);
         Assert.Equal(-2.25f, lens.transform.position.y, 3);
     }
 
@@ -295,7 +306,7 @@ public class LensAndSoundTests
         EngineHost.Reset();
         (Screen.width, Screen.height) = (64, 32);
         Application.dataPath = Directory.CreateTempSubdirectory().FullName;
-        string dir = Directory.CreateDirectory(Application.dataPath + "/Screenshots").FullName;
+        string dir = Application.dataPath + "/Screenshots";
         var shots = new GameObject("Shots").AddComponent<ScreenShotManager>();
         shots.SaveScreenshot("Shot");
         Assert.False(File.Exists(dir + "/Shot.png"));
@@ -309,6 +320,7 @@ public class LensAndSoundTests
         EngineHost.RunFrame();
         Assert.Equal((10, 5), PngSize(dir + "/Cut.png"));
         Assert.Equal((128, 64), PngSize(dir + "/Big.png"));
+        Assert.Empty(EngineHost.Errors);
         Directory.Delete(Application.dataPath, true);
     }
 

@@ -224,8 +224,8 @@ public class ModesAndInputTests
 
         Input.mousePosition = new Vector3(-300, 5000, 0);
         EngineHost.RunFrame();
-        Assert.InRange(follower.position.x, 0f, 1f);
-        Assert.InRange(follower.position.y, 1079f, 1080f);
+        Assert.Equal(5f, follower.position.x, 3);
+        Assert.Equal(1075f, follower.position.y, 3);
     }
 
     [Fact]

@@ -176,6 +176,9 @@ public class PoltrAndPicturesTests
     {
         Boot();
         Assert.False(picturesButton.interactable || cardsButton.interactable);
+        poltr.canvasGraphicRaycaster = poltr.gameObject.AddComponent<GraphicRaycaster>();
+        poltr.MenuButtonsInterractable = true;
+        Assert.Null(EventSystem.current.currentSelectedGameObject);
         poltr.ActivateMenuButton("PICTURES");
         Assert.True(GameManager.HasBool("Poltr.Pictures", out bool saved) && saved);
         Assert.True(GameManager.HasBool("Poltr.Pictures.previous", out bool previous) && previous);
@@ -251,6 +254,27 @@ public class PoltrAndPicturesTests
         Assert.Single(pics.addPictureAnimator.triggerHistory);
         Assert.False(Slot(0, 1).gameObject.activeSelf || folders[1].gameObject.activeSelf);
         Assert.Equal(Mode.exploration, game.Mode);
+    }
+
+    [Fact]
+    public void DeletingAPictureOrFolderShiftsTheLaterOnesDown()
+    {
+        Boot();
+        Sprite first = NewSprite(10, 10), second = NewSprite(20, 10);
+        var highlight = new UnityEngine.Events.UnityEvent();
+        folders[0].AddPictures(new[] { new PictureDisplayInfo("First", first, null, new UnityEngine.Events.UnityEvent()),
+            new PictureDisplayInfo("Second", second, null, highlight) });
+        folders[0].DeletePicture("first");
+        Assert.Equal("Second", folders[0].PicturesInfo()[0].name);
+        Assert.Same(second, Slot(0, 0).targetImage.sprite);
+        Assert.Same(highlight, Slot(0, 0).onHighlight);
+        Assert.False(Slot(0, 1).gameObject.activeSelf);
+
+        pics.AddFolder("clueBox");
+        pics.AddFolder("witness");
+        pics.DeleteFolder("clueBox");
+        Assert.Equal("Witness :", folders[0].Label);
+        Assert.False(folders[1].gameObject.activeSelf);
     }
 
     [Fact]

@@ -40,6 +40,12 @@ public class SaveTests
         Assert.True(GameManager.HasDomain("Spookypedia", out List<string> names));
         Assert.Equal(new[] { "Tutorial.Over" }, names);
 
+        (float goldLoaded, Vector3 posLoaded, int flagLoaded) = (0, Vector3.zero, 7);
+        goldLoaded.LoadFromSaveValue("Gold");
+        posLoaded.LoadFromSaveValue("Pos");
+        flagLoaded.LoadFromSaveValue("Spookypedia.Tutorial.Over");
+        Assert.Equal((3f, new Vector3(1, 2, 3), 7, "Ada"), (goldLoaded, posLoaded, flagLoaded, "".LoadFromSaveValue("Name")));
+
         GameManager.RemoveSaveVariable("Name");
         Assert.False(GameManager.HasVariable("Name"));
         Assert.True(GameManager.HasVariable("Gold"));
@@ -181,10 +187,15 @@ public class SaveTests
         DialogueLine line = ScriptableObject.CreateInstance<DialogueLine>();
         line.line = "Boo";
         node.elements.Add(line);
+        DialogueCommand command = ScriptableObject.CreateInstance<DialogueCommand>();
+        (command.type, command.fadeToBlack) = (DialogueCommand.Type.EndDialogueAction, true);
+        node.elements.Add(command);
         DialogueNode nodeCopy = (DialogueNode)node.Copy;
         Assert.NotSame(node.elements, nodeCopy.elements);
         Assert.NotSame(line, nodeCopy.elements[0]);
         Assert.Equal("Boo", ((DialogueLine)nodeCopy.elements[0]).line);
+        var commandCopy = (DialogueCommand)nodeCopy.elements[1];
+        Assert.Equal((DialogueCommand.Type.EndDialogueAction, true), (commandCopy.type, commandCopy.fadeToBlack));
 
         ChoiceNode choices = ScriptableObject.CreateInstance<ChoiceNode>();
         choices.output = choices.defaultPicture = choices.defaultSpookypediaArticle = choices.quit = new BaseNode.Output(null);
