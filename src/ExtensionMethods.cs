@@ -170,12 +170,12 @@ public static class ExtensionMethods
     /// <returns></returns>
     public static List<T> ToList<T>(this IEnumerable<T> collection)
     {
-        List<T> hashSet = new List<T>();
+        List<T> list = new List<T>();
         foreach (var item in collection)
         {
-            hashSet.Add(item);
+            list.Add(item);
         }
-        return hashSet;
+        return list;
     }
 
     #endregion
@@ -191,14 +191,14 @@ public static class ExtensionMethods
         // The flag is true until the first point sets the center. The zero-size bounds then grow
         // by Encapsulate, so the box is exactly the min-max of the points. An empty input gives a
         // zero bounds at the origin.
-        bool firstItemDone = true;
+        bool isFirstItem = true;
         Bounds bounds = new Bounds();
         bounds.size = Vector3.zero;
         foreach (var item in points)
         {
-            if (firstItemDone)
+            if (isFirstItem)
             {
-                firstItemDone = false;
+                isFirstItem = false;
                 bounds.center = item;
 
             }
@@ -217,14 +217,14 @@ public static class ExtensionMethods
     /// <returns></returns>
     public static Bounds Bound(this IEnumerable<Vector2> points)
     {
-        bool firstItemDone = true;
+        bool isFirstItem = true;
         Bounds bounds = new Bounds();
         bounds.size = Vector3.zero;
         foreach (var item in points)
         {
-            if (firstItemDone)
+            if (isFirstItem)
             {
-                firstItemDone = false;
+                isFirstItem = false;
                 // The Vector2 is widened to a Vector3 with z = 0, so the returned bounds always
                 // lie in the z = 0 plane.
                 bounds.center = item;
