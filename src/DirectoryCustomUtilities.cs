@@ -63,7 +63,7 @@ public static class DirectoryCustomUtilities
             // Empty segments, such as one left by a trailing separator, add no "..".
             if (i < stringFolderParent.Length && stringFolderParent[i] != "")
             {
-                response += "..".ToString() + splitCharacter;
+                response += ".." + splitCharacter;
             }
         }
 
