@@ -159,8 +159,8 @@ public static class DirectoryCustomUtilities
         return response;
     }
 
-    public static string RelativePathToAbsolute(string absolutePath, string parentPath)
+    public static string RelativePathToAbsolute(string relativePath, string parentPath)
     {
-        return RelativePathToAbsolute(absolutePath, '/', parentPath);
+        return RelativePathToAbsolute(relativePath, '/', parentPath);
     }
 }
