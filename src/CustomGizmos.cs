@@ -54,10 +54,9 @@ public static class CustomGizmos
         {
             // Each step rotates the previous rim point about the normal and draws the chord
             // between the two points.
-            Vector3 angleValue = startPoint;
-            Vector3 newPosition = Quaternion.AngleAxis(angleStep, normal) * angleValue;
+            Vector3 newPosition = Quaternion.AngleAxis(angleStep, normal) * startPoint;
 
-            Gizmos.DrawLine(center + angleValue, center + newPosition);
+            Gizmos.DrawLine(center + startPoint, center + newPosition);
             startPoint = newPosition;
         }
     }
