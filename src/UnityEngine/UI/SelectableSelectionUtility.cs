@@ -16,7 +16,7 @@ namespace UnityEngine.UI
         /// </summary>
         public static Selectable FindCloserSelectable(Selectable source, Vector2 direction, Func<Rect, Vector2> GetPosition, Func<Rect, Rect, bool> Condition)
         {
-            Selectable s = null;
+            Selectable closestSelectable = null;
 
             Rect source_rect = (source.transform as RectTransform).WorldSpaceRect();
             var position = GetPosition(source_rect);
@@ -52,15 +52,15 @@ namespace UnityEngine.UI
                         distance *= angle;
                         // The null check lets the first candidate win even though closerDistance
                         // starts at 0.
-                        if (s == null || distance < closerDistance)
+                        if (closestSelectable == null || distance < closerDistance)
                         {
-                            s = selectable;
+                            closestSelectable = selectable;
                             closerDistance = distance;
                         }
                     }
                 }
             }
-            return s;
+            return closestSelectable;
         }
 
         public static Selectable FindCloserSelectableOnDown(this Selectable source)
