@@ -104,12 +104,12 @@ public class SetVariable : DialogueElement
     /// </summary>
     private void SetNumber()
     {
-        float newFloatValue = 0;
+        float oldFloatValue = 0;
         if (GameManager.HasVariable(variable, out SaveValue oldValue))
         {
             if (oldValue.type == VariableType.Number)
             {
-                newFloatValue = oldValue.asFloat;
+                oldFloatValue = oldValue.asFloat;
             }
         }
         
@@ -122,22 +122,22 @@ public class SetVariable : DialogueElement
                 GameManager.SetVariable(variable, valueToApply);
                 break;
             case NumberOperation.add:
-                valueToApply = newFloatValue + valueToApply;
+                valueToApply = oldFloatValue + valueToApply;
                 GameManager.SetVariable(variable, valueToApply);
                 break;
             case NumberOperation.substract:
-                valueToApply = newFloatValue - valueToApply;
+                valueToApply = oldFloatValue - valueToApply;
                 GameManager.SetVariable(variable, valueToApply);
                 break;
             case NumberOperation.multiply:
-                valueToApply = newFloatValue * valueToApply;
+                valueToApply = oldFloatValue * valueToApply;
                 GameManager.SetVariable(variable, valueToApply);
                 break;
             // Dividing by zero skips the division and stores the divisor instead, e.g. 10 / 0
             // stores 0.
             case NumberOperation.divide:
                 if (valueToApply != 0)
-                    valueToApply = newFloatValue / valueToApply;
+                    valueToApply = oldFloatValue / valueToApply;
                 GameManager.SetVariable(variable, valueToApply);
                 break;
         }
@@ -182,13 +182,13 @@ public class SetVariable : DialogueElement
     /// </summary>
     private void SetVector()
     {
-        Vector4 newVectorValue = Vector4.zero;
+        Vector4 oldVectorValue = Vector4.zero;
         
         if (GameManager.HasVariable(variable, out SaveValue oldValue))
         {
             if (oldValue.type == VariableType.Vector)
             {
-                newVectorValue = oldValue.asVector;
+                oldVectorValue = oldValue.asVector;
             }
         }
         
@@ -201,19 +201,19 @@ public class SetVariable : DialogueElement
                 GameManager.SetVariable(variable, valueToApply);
                 break;
             case NumberOperation.add:
-                valueToApply = newVectorValue + valueToApply;
+                valueToApply = oldVectorValue + valueToApply;
                 GameManager.SetVariable(variable, valueToApply);
                 break;
             case NumberOperation.substract:
-                valueToApply = newVectorValue - valueToApply;
+                valueToApply = oldVectorValue - valueToApply;
                 GameManager.SetVariable(variable, valueToApply);
                 break;
             case NumberOperation.multiply:
                 valueToApply = new Vector4(
-                    newVectorValue.x * valueToApply.x,
-                    newVectorValue.y * valueToApply.y,
-                    newVectorValue.z * valueToApply.z,
-                    newVectorValue.w * valueToApply.w);
+                    oldVectorValue.x * valueToApply.x,
+                    oldVectorValue.y * valueToApply.y,
+                    oldVectorValue.z * valueToApply.z,
+                    oldVectorValue.w * valueToApply.w);
                 GameManager.SetVariable(variable, valueToApply);
                 break;
             // Zero components become 1, so those components keep their old value, e.g. (4,6) /
@@ -240,10 +240,10 @@ public class SetVariable : DialogueElement
                 }
                 
                 valueToApply = new Vector4(
-                    newVectorValue.x / valueToApply.x,
-                    newVectorValue.y / valueToApply.y,
-                    newVectorValue.z / valueToApply.z,
-                    newVectorValue.w / valueToApply.w);
+                    oldVectorValue.x / valueToApply.x,
+                    oldVectorValue.y / valueToApply.y,
+                    oldVectorValue.z / valueToApply.z,
+                    oldVectorValue.w / valueToApply.w);
                 
                 GameManager.SetVariable(variable, valueToApply);
                 break;
