@@ -49,9 +49,9 @@ public class CursorManager : MonoBehaviour
     public void OnChangeInputType()
     {
         // The cursor is shown in every mode except filter.
-        bool isInMenu = !(GameManager.Instance.Mode == GameManager.GameMode.filter);
+        bool cursorVisible = !(GameManager.Instance.Mode == GameManager.GameMode.filter);
         
-        OnChangeInputType(isInMenu);
+        OnChangeInputType(cursorVisible);
     }
     
     
