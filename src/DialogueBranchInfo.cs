@@ -118,11 +118,11 @@ public class DialogueBranchInfo
          
         // The greedy group takes everything between the two markers, so the seen record may itself
         // contain bars.
-        Regex regex = new Regex("(?:_alreadySeen)(.*)(?:_visited)");
-        alreadySeenChoices = regex.Match(savedInvestigationVariable).Groups[1].Value;
+        Regex alreadySeenRegex = new Regex("(?:_alreadySeen)(.*)(?:_visited)");
+        alreadySeenChoices = alreadySeenRegex.Match(savedInvestigationVariable).Groups[1].Value;
         
-        Regex regex2 = new Regex("(?:_visited)(.*)$");
-        visitedChoices = regex2.Match(savedInvestigationVariable).Groups[1].Value;
+        Regex visitedRegex = new Regex("(?:_visited)(.*)$");
+        visitedChoices = visitedRegex.Match(savedInvestigationVariable).Groups[1].Value;
         
         // Rebuilt on every visit, because conditions may now give a different set of valid choices
         // than the ones saved.
