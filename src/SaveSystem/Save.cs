@@ -21,9 +21,9 @@ namespace SaveSystem
         {
             this.variables = new SerializedDictionary<string, SaveValue>();
         }
-        public Save(SerializedDictionary<string, SaveValue> v)
+        public Save(SerializedDictionary<string, SaveValue> variables)
         {
-            this.variables = v;
+            this.variables = variables;
         }
         /// <summary>
         /// Copy constructor: the variables dictionary goes through Copy() instead of being shared,
@@ -159,8 +159,8 @@ namespace SaveSystem
         /// </summary>
         public bool HasDomain(string domain)
         {
-            foreach (string s in this.variables.Keys)
-                if (s.StartsWith(domain + "."))
+            foreach (string key in this.variables.Keys)
+                if (key.StartsWith(domain + "."))
                     return true;
             return false;
         }
@@ -171,9 +171,9 @@ namespace SaveSystem
         public bool HasDomain(string domain, out List<string> valuesName)
         {
             valuesName = new List<string>();
-            foreach (string s in this.variables.Keys)
-                if (s.StartsWith(domain + "."))
-                    valuesName.Add(s.Remove(0, domain.Length + 1));
+            foreach (string key in this.variables.Keys)
+                if (key.StartsWith(domain + "."))
+                    valuesName.Add(key.Remove(0, domain.Length + 1));
             if (valuesName.Count > 0)
                 return true;
             return false;
