@@ -100,9 +100,9 @@ public class PoltrManager : SavableMonobehaviour
         {
             get
             {
-                if(GameManager.HasBool(PreviousInteractableSaveLocation, out bool b))
+                if(GameManager.HasBool(PreviousInteractableSaveLocation, out bool savedValue))
                 {
-                    return b;
+                    return savedValue;
                 }
                 return false;
             }
