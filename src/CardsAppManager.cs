@@ -147,7 +147,7 @@ public class CardsAppManager : SaveSystem.SavableMonobehaviour
         highlightEvent.AddListener( delegate{ HighlightCharacter(name); });
         // Preference icons are shown only once the character's cards are known.
         bool showPreferences = GameManager.Instance.charactersManager.CharacterCardsKnown(name);
-        CharacterDisplayInfo info = new CharacterDisplayInfo(character.name,
+        return new CharacterDisplayInfo(character.name,
             character.picture,
             selectEvent, 
             highlightEvent,
@@ -155,7 +155,6 @@ public class CardsAppManager : SaveSystem.SavableMonobehaviour
             cards[character.dialoguePrefrenceB.type].icon,
             cards[character.dialoguePrefrenceC.type].icon,
             showPreferences);
-        return info;
     }
 
     public List<CharacterDisplayInfo> CharacterChoices(List<string> names)
