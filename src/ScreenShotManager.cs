@@ -39,16 +39,16 @@ public class ScreenShotManager : MonoBehaviour
         {
             return path;
         }
-        int num = 1;
+        int number = 1;
         int index = path.Length - (extension.Length + 1);
         while (true)
         {
-            string newPath = path.Insert(index, " " + num.ToString());
+            string newPath = path.Insert(index, " " + number.ToString());
             if (!File.Exists(newPath))
             {
                 return newPath;
             }
-            num++;
+            number++;
         }
     }
 
