@@ -80,7 +80,7 @@ public class FilterManager : SaveSystem.SavableMonobehaviour
         paranormalFilter.container.SetActive(true);
         pastFilter.container.SetActive(false);
         lieFilter.container.SetActive(false);
-        filterCamera.cullingMask = (int)paranormalFilter.layerMask;
+        filterCamera.cullingMask = paranormalFilter.layerMask;
         filter = FilterType.paranormal;
 
         filterCamera.gameObject.SetActive(true);
@@ -125,19 +125,19 @@ public class FilterManager : SaveSystem.SavableMonobehaviour
                     paranormalFilter.container.SetActive(true);
                     pastFilter.container.SetActive(false);
                     lieFilter.container.SetActive(false);
-                    filterCamera.cullingMask = (int)paranormalFilter.layerMask;
+                    filterCamera.cullingMask = paranormalFilter.layerMask;
                     break;
                 case FilterType.past:
                     paranormalFilter.container.SetActive(false);
                     pastFilter.container.SetActive(true);
                     lieFilter.container.SetActive(false);
-                    filterCamera.cullingMask = (int)pastFilter.layerMask;
+                    filterCamera.cullingMask = pastFilter.layerMask;
                     break;
                 case FilterType.lie:
                     paranormalFilter.container.SetActive(false);
                     pastFilter.container.SetActive(false);
                     lieFilter.container.SetActive(true);
-                    filterCamera.cullingMask = (int)lieFilter.layerMask;
+                    filterCamera.cullingMask = lieFilter.layerMask;
                     break;
             }
             // Listeners run before the field is updated, so inside the handler Filter still
