@@ -139,7 +139,7 @@ namespace UnityEngine
             if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             if (original is ScriptableObject so)
             {
-                var copy = (ScriptableObject)ScriptableObject.NewInstance(so.GetType());
+                var copy = ScriptableObject.NewInstance(so.GetType());
                 new Cloner(new Dictionary<object, object> { { so, copy } }).CopyFields(so, copy);
                 copy.name = so.name + "(Clone)";
                 ScriptableObject.RunCreated(copy);
