@@ -7,7 +7,7 @@ namespace TMPro
 {
     public abstract class TMP_Text : Graphic
     {
-        static readonly Regex tag = new Regex(@"<(/?[A-Za-z#][^<>]*|/)>");
+        static readonly Regex richTextTag = new Regex(@"<(/?[A-Za-z#][^<>]*|/)>");
 
         string m_text = "";
         TMP_TextInfo m_textInfo;
@@ -23,7 +23,7 @@ namespace TMPro
         public float fontSize = 36f;
         public TMP_StyleSheet styleSheet;
 
-        public TMP_TextInfo textInfo => m_textInfo ??= new TMP_TextInfo(tag.Replace(m_text, ""));
+        public TMP_TextInfo textInfo => m_textInfo ??= new TMP_TextInfo(richTextTag.Replace(m_text, ""));
     }
 
     public class TMP_TextInfo
