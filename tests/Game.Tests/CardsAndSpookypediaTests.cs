@@ -48,14 +48,14 @@ public class CardsAndSpookypediaTests
 	// prefs "humor+ flattery- ...": card type and reaction (+ upright, - turned).
 	static Character Chara(string name, Taste a, Taste b, Taste c, string prefs = "humor+ humor+ humor+")
 	{
-		var ch = So<Character>(name);
-		(ch.tasteA, ch.tasteB, ch.tasteC) = (a, b, c);
-		(ch.picture, ch.icon) = (Spr(), Spr());
-		var p = prefs.Split(' ');
-		var dp = new[] { ch.dialoguePrefrenceA, ch.dialoguePrefrenceB, ch.dialoguePrefrenceC };
+		var character = So<Character>(name);
+		(character.tasteA, character.tasteB, character.tasteC) = (a, b, c);
+		(character.picture, character.icon) = (Spr(), Spr());
+		var words = prefs.Split(' ');
+		var preferences = new[] { character.dialoguePrefrenceA, character.dialoguePrefrenceB, character.dialoguePrefrenceC };
 		for (int i = 0; i < 3; i++)
-			(dp[i].type, dp[i].reaction) = (Enum.Parse<P>(p[i].TrimEnd('+', '-')), p[i].EndsWith("+"));
-		return ch;
+			(preferences[i].type, preferences[i].reaction) = (Enum.Parse<P>(words[i].TrimEnd('+', '-')), words[i].EndsWith("+"));
+		return character;
 	}
 
 	TarotCard Card(P t) => app.cards[t];
@@ -350,15 +350,15 @@ public class CardsAndSpookypediaTests
 		Assert.True(display.otherNamesContainer.activeSelf);
 		Assert.Equal(("<b>Autres appellations :</b> Rapper", "Poltergeist"), (display.otherNamesText.text, display.typeText.text));
 		Assert.Equal(new[] { "Ectoplasme", "Tangible", "Can Haunt" }, new[] { display.tag1.text, display.tag2.text, display.tag3.text });
-		var p = display.paragraphContainers;
-		Assert.Equal(("About", "Intro\n<b>Origin</b>\nOld"), (p[0].titleText.text, p[0].contentText.text));
-		Assert.Equal(("Signs", " <b>Sound</b>\nKnocks"), (p[1].titleText.text, p[1].contentText.text));
-		Assert.True(!p[2].gameObject.activeSelf && p[2].contentText.text == "-");
+		var paragraphs = display.paragraphContainers;
+		Assert.Equal(("About", "Intro\n<b>Origin</b>\nOld"), (paragraphs[0].titleText.text, paragraphs[0].contentText.text));
+		Assert.Equal(("Signs", " <b>Sound</b>\nKnocks"), (paragraphs[1].titleText.text, paragraphs[1].contentText.text));
+		Assert.True(!paragraphs[2].gameObject.activeSelf && paragraphs[2].contentText.text == "-");
 
 		Click(page.spirits.buttons[0]);
 		Assert.Equal(("* BANSHEE *", "Esprit"), (display.titleText.text, display.typeText.text));
 		Assert.True(display.tag2.gameObject.activeSelf && !display.tag3.gameObject.activeSelf);
-		Assert.False(display.otherNamesContainer.activeSelf || display.illustrationContainer.activeSelf || p[0].gameObject.activeSelf);
+		Assert.False(display.otherNamesContainer.activeSelf || display.illustrationContainer.activeSelf || paragraphs[0].gameObject.activeSelf);
 		Click(page.spirits.buttons[1]);
 		Assert.False(display.tagsContainer.activeSelf);
 	}
