@@ -92,13 +92,13 @@ public class ControlsAndLayoutTests
     {
         var canvas = Canvas();
         int clicks = 0;
-        var a = Ui<ButtonPlus>(canvas, 500, 800, setup: b => b.onClick.AddListener(() => clicks++));
+        var start = Ui<ButtonPlus>(canvas, 500, 800, setup: b => b.onClick.AddListener(() => clicks++));
         var ignored = Ui<ButtonPlus>(canvas, 500, 600, setup: b => b.ignoreSelection = true);
         var below = Ui<TogglePlus>(canvas, 500, 400);
         var offAngle = Ui<ButtonPlus>(canvas, 800, 600);
         var bar = Ui<ScrollbarPlus>(canvas, 800, 800, setup: s => s.ignoreSelection = true);
 
-        Es.SetSelectedGameObject(a.gameObject);
+        Es.SetSelectedGameObject(start.gameObject);
         Es.Submit();
         Assert.Equal(1, clicks);
         // offAngle is nearer than below in plain distance but lies 59 degrees off the way down.
@@ -107,15 +107,15 @@ public class ControlsAndLayoutTests
         Es.Submit();
         Assert.True(below.isOn);
         Es.Move(MoveDirection.Up);
-        Assert.Same(a.gameObject, Es.currentSelectedGameObject);
+        Assert.Same(start.gameObject, Es.currentSelectedGameObject);
         Es.Move(MoveDirection.Right);
         Assert.Same(offAngle.gameObject, Es.currentSelectedGameObject);
 
-        Es.SetSelectedGameObject(a.gameObject);
+        Es.SetSelectedGameObject(start.gameObject);
         ignored.ignoreSelection = bar.ignoreSelection = false;
         Es.Move(MoveDirection.Down);
         Assert.Same(ignored.gameObject, Es.currentSelectedGameObject);
-        Es.SetSelectedGameObject(a.gameObject);
+        Es.SetSelectedGameObject(start.gameObject);
         Es.Move(MoveDirection.Right);
         Assert.Same(bar.gameObject, Es.currentSelectedGameObject);
     }
