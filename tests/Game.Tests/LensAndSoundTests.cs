@@ -326,10 +326,10 @@ public class LensAndSoundTests
 
     static MusicProfile Profile(string name)
     {
-        MusicProfile p = ScriptableObject.CreateInstance<MusicProfile>();
-        AudioClip[] c = Enumerable.Range(1, 5).Select(i => AudioClip.Create(p.name = name, 20000, 1, 1000, false)).ToArray();
-        (p.track01, p.track02, p.track03, p.track04, p.track05) = (c[0], c[1], c[2], c[3], c[4]);
-        return p;
+        MusicProfile profile = ScriptableObject.CreateInstance<MusicProfile>();
+        AudioClip[] clips = Enumerable.Range(1, 5).Select(i => AudioClip.Create(profile.name = name, 20000, 1, 1000, false)).ToArray();
+        (profile.track01, profile.track02, profile.track03, profile.track04, profile.track05) = (clips[0], clips[1], clips[2], clips[3], clips[4]);
+        return profile;
     }
 
     [Fact]
@@ -338,36 +338,36 @@ public class LensAndSoundTests
         EngineHost.Reset();
         var go = new GameObject("Music");
         var music = go.AddComponent<MusicManager>();
-        AudioSource[] t = Enumerable.Range(0, 5).Select(_ => go.AddComponent<AudioSource>()).ToArray();
-        (music.track01, music.track02, music.track03, music.track04, music.track05) = (t[0], t[1], t[2], t[3], t[4]);
+        AudioSource[] tracks = Enumerable.Range(0, 5).Select(_ => go.AddComponent<AudioSource>()).ToArray();
+        (music.track01, music.track02, music.track03, music.track04, music.track05) = (tracks[0], tracks[1], tracks[2], tracks[3], tracks[4]);
         var (on, off) = (new AudioMixerSnapshot(), new AudioMixerSnapshot());
         (music.musicOn, music.musicOff) = (on, off);
-        MusicProfile a = Profile("Calm"), b = Profile("Spooky");
+        MusicProfile calm = Profile("Calm"), spooky = Profile("Spooky");
         AudioClip[] Clips(MusicProfile p) => new[] { p.track01, p.track02, p.track03, p.track04, p.track05 };
-        bool All(bool playing) => t.All(s => s.isPlaying == playing);
+        bool All(bool playing) => tracks.All(s => s.isPlaying == playing);
 
-        music.Play(a);
+        music.Play(calm);
         EngineHost.RunFrame();
-        Assert.Equal(Clips(a), t.Select(s => s.clip));
+        Assert.Equal(Clips(calm), tracks.Select(s => s.clip));
         Assert.True(All(true));
         Assert.Same(on, AudioMixerSnapshot.Active);
-        music.Play(a);
+        music.Play(calm);
         EngineHost.RunFrames(3);
         Assert.Same(on, AudioMixerSnapshot.Active);
-        music.Play(b);
+        music.Play(spooky);
         EngineHost.RunFrames(50);
         Assert.Same(off, AudioMixerSnapshot.Active);
-        Assert.Equal(Clips(a), t.Select(s => s.clip));
+        Assert.Equal(Clips(calm), tracks.Select(s => s.clip));
         Assert.True(All(true));
         EngineHost.RunFrames(15);
-        Assert.Equal(Clips(b), t.Select(s => s.clip));
+        Assert.Equal(Clips(spooky), tracks.Select(s => s.clip));
         Assert.True(All(true));
         Assert.Same(on, AudioMixerSnapshot.Active);
 
         music.FadeOut(.5f);
         EngineHost.RunFrames(20);
         Assert.Same(off, AudioMixerSnapshot.Active);
-        Assert.True(t[0].isPlaying);
+        Assert.True(tracks[0].isPlaying);
         EngineHost.RunFrames(15);
         Assert.True(All(false));
         Assert.False(music.isPlaying);
