@@ -100,7 +100,7 @@ namespace Spookypedia
         /// </summary>
         public async void SelectFirstRoutine()
         {
-            await UniTask.Yield(PlayerLoopTiming.FinalPostLateUpdate);
+            await UniTask.Yield(PlayerLoopTiming.LastPostLateUpdate);
             scrollRect.verticalScrollbar.value = 1;
             SelectFirst();
         }

@@ -270,7 +270,7 @@ namespace Spookypedia
         /// </summary>
         async void OnEnable()
         {
-            await UniTask.Yield(PlayerLoopTiming.FinalPostLateUpdate);
+            await UniTask.Yield(PlayerLoopTiming.LastPostLateUpdate);
             if (!GameManager.Instance.InTutorial)
             {
                 SelectButton();

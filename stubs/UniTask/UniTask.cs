@@ -12,7 +12,6 @@ namespace Cysharp.Threading.Tasks
         Update,
         PostLateUpdate,
         LastPostLateUpdate,
-        FinalPostLateUpdate,
     }
 
     public readonly struct UniTask
