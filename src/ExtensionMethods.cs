@@ -1387,12 +1387,12 @@ public static class ExtensionMethods
         return new Vector3Int(triple.x, triple.y, triple.z);
     }
 
-    public static Triple<float> ToVector(this Vector3 vector)
+    public static Triple<float> ToTriple(this Vector3 vector)
     {
         return new Triple<float>(vector.x, vector.y, vector.z);
     }
 
-    public static Triple<int> ToVector(this Vector3Int vector)
+    public static Triple<int> ToTriple(this Vector3Int vector)
     {
         return new Triple<int>(vector.x, vector.y, vector.z);
     }

@@ -119,8 +119,8 @@ public class HelperTests
         Assert.Equal(new Vector2(1, 2), new Vector2(1, 2).ToPair().ToVector());
         Assert.Equal(new Vector2Int(3, 4), new Vector2Int(3, 4).ToPair().ToVector());
         Assert.Equal(new Vector2(5, 6), new Pair<float, float>(5, 6).ToVector());
-        Assert.Equal(new Vector3(1, 2, 3), new Vector3(1, 2, 3).ToVector().ToVector());
-        Assert.Equal(new Vector3Int(1, 2, 3), new Vector3Int(1, 2, 3).ToVector().ToVector());
+        Assert.Equal(new Vector3(1, 2, 3), new Vector3(1, 2, 3).ToTriple().ToVector());
+        Assert.Equal(new Vector3Int(1, 2, 3), new Vector3Int(1, 2, 3).ToTriple().ToVector());
         Assert.Equal(new Vector3Int(4, 5, 6), new Triple<int, int, int>(4, 5, 6).ToVector());
     }
 
