@@ -34,7 +34,7 @@ public abstract class BaseNode : ScriptableObject, ICopyable<BaseNode>
     [HideInInspector]
     public int parentGroupIndex = -1;
 
-    #region IDuplicatable
+    #region ICopyable
     
     public abstract BaseNode Copy { get; }
 

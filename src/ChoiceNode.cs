@@ -28,7 +28,7 @@ public class ChoiceNode : BaseNode
     
     public Output quit;
     
-    #region IDuplicatable
+    #region ICopyable
 
     /// <summary>
     /// guid, parentGroupIndex, saveNodeVisit and quitType are not copied. Choice lists are copied

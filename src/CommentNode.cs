@@ -7,7 +7,7 @@ public class CommentNode : BaseNode
 {
     [Multiline] public string comment;
     
-    #region IDuplicatable
+    #region ICopyable
     
     /// <summary>
     /// Only the name, position, output and text carry over.

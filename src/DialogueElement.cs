@@ -8,7 +8,7 @@ public abstract class DialogueElement : ScriptableObject, ICopyable<DialogueElem
 {
     public virtual string Label => name.Nicify();
 
-    #region ICopyble
+    #region ICopyable
 
     public abstract DialogueElement Copy { get; }
 

@@ -15,7 +15,7 @@ public class DialogueLine : DialogueElement {
     public override string Label => "<size=75%><(···)</size>";
 
 
-    #region IDuplicatable
+    #region ICopyable
 
     /// <summary>
     /// Only the name and text carry over.

@@ -9,7 +9,7 @@ public class DialogueNode : BaseNode
     public bool saveNodeVisit = false;
     public List<DialogueElement> elements = new List<DialogueElement>();
     
-    #region IDuplicatable
+    #region ICopyable
 
     /// <summary>
     /// Elements are copied one by one, so edits to the copy do not reach the original.

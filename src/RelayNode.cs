@@ -9,7 +9,7 @@ public class RelayNode : BaseNode
     public DialogueTree dialogueTree;
     public string targetNode;
     
-    #region IDuplicatable
+    #region ICopyable
 
     /// <summary>
     /// The target tree is shared, not duplicated.
